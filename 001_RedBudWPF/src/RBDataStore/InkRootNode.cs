@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+using RedBudWPF.RBVisitors;
+
+namespace RedBudWPF.RBDataStore
+{
+    class InkRootNode : CompositeNode
+    {
+        public InkRootNode(String sID, string sDesc, Dictionary<String, IRBDataElement> alertList)
+            : base(sID, sDesc, nodeType.kSupplyInkRootNode, alertList)
+        {
+        }
+        public  override int Accept(IRBVisitor visitor)
+        {
+            int ret = RedBudAPIConstants.FAILURE;
+            if (visitor != null)
+            {
+               ret = visitor.ProcessSupplyInkRootNode(this);
+               if (ret == RedBudAPIConstants.SUCCESS)
+                {
+                    ProcessChildNode(visitor);
+                }
+
+            }
+            return RedBudAPIConstants.SUCCESS;
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using RedBudWPF.RBVisitors;
+
+namespace RedBudWPF.RBDataStore
+{
+    class WarningNode : IRBDataElement
+    {
+        private List<string> m_inkList = new List<string>();
+        private bool m_bHyperLink = true;
+        private string m_sIconDesc = "";
+        private string m_type = "WARNING";
+
+        public WarningNode(string sID, string type, string sDesc, string sTextNode)
+        {
+            if (type == "0" || type == "1")
+            {
+                m_node = nodeType.kSupplyWarningNode;
+                m_type = "SUPPLYWARNING";
+            }
+            else
+            {
+                m_node = nodeType.kWarningNode;
+            }
+
+            m_sID = sID;
+            m_sDesc = sDesc;
+            m_sTranslatedName = sDesc;
+
+            if (sTextNode == "1")
+            {
+                m_bHyperLink = false;
+            }
+            else
+            {
+                m_bHyperLink = true;
+            }
+        }
+
+        public override int Accept(IRBVisitor visitor)
+        {
+            Int32 nRetVal = -1;
+            if (visitor != null)
+            {
+                nRetVal = visitor.ProcessWarnNode(this);
+                if (nRetVal == 0)
+                {
+                    if (nodeType.kSupplyWarningNode == m_node)
+                    {
+                        nRetVal = visitor.ProcessSupplyWarnNode(this);
+                    }
+                }
+            }
+
+            return nRetVal;
+        }
+
+        public void SetInkList(String sInks)
+        {
+            m_inkList.Clear();
+            if (sInks.Length > 0)
+            {
+                String[] inks = sInks.Split(new char[] { ',' });
+                foreach (String val in inks)
+                {
+                    m_inkList.Add(val);
+                }
+            }
+        }
+
+        public List<string> GetInkList()
+        {
+            return m_inkList;
+        }
+
+        public bool IsHyperLink()
+        {
+            return m_bHyperLink;
+        }
+        public String GetIconDesc()
+        {
+            return m_sIconDesc;
+        }
+
+        public void SetName(String strName)
+        {
+            m_sTranslatedName = strName;
+        }
+
+        public void SetIconDesc(String sIconDesc)
+        {
+            m_sIconDesc = sIconDesc;
+        }
+
+        public void EnableHotkey(Char cHotKey)
+        {
+            m_bHotkeyEnabled = true;
+            m_cHotKey = cHotKey;
+        }
+
+
+        public String GetActionXml()
+        {
+            String actionXml = "<Action>" +
+                                 "<INFO>" +
+                                 "<TYPE>" + m_type + "</TYPE>" +
+                                 "<ID>" + m_sID + "</ID>" +
+                                 "<DESC>" + m_sDesc + "</DESC>" +
+                                 "</INFO>" +
+                                 "</Action>";
+            return actionXml;
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace RedBudWPF.RedBudUI
+{
+    public enum SettingsButtonTag : int 
+    {
+        SettingAbout,
+        SettingsOK,
+        SettingsApply,
+        SettingsCancel
+    };
+}

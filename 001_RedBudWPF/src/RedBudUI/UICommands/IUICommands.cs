@@ -1,0 +1,27 @@
+using System.Windows;
+using RedBudWPF.UIWriter;
+using RedBudWPF.RedBudUI;
+using RBCustomControls;
+using RedBudWPF.Adapter;
+
+namespace RedBudWPF.RedBudUI.UICommands
+{
+    public interface IUICommand
+    {
+
+        int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler);
+
+    }
+
+    public enum UICommandID
+    {
+        UIFindCommand,
+        UICreateCommand,
+        UIVisitDataStoreCommand,
+        UIUpdateWindowCommand,
+        UISetWndPositionCommand,
+        UIDestroyCommand,
+        UISearchCommand, 
+        UIUnknownCommand
+    };
+}

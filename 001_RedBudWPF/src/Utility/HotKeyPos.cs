@@ -1,0 +1,8 @@
+namespace RedBudWPF.Utility
+{
+    public enum HotKeyPos : int 
+    {
+        kHotKeyAtEnd,
+        kHotKeyAtBegining
+    };
+}

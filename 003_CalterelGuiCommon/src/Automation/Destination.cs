@@ -1,0 +1,9 @@
+namespace Calterel.Gui.Common.Automation
+{
+    public class Destination
+    {
+        public string Automation { get; set; }
+
+        public bool EnableButton { get; set; }
+    }
+}

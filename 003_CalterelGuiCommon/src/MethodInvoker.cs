@@ -1,0 +1,7 @@
+namespace Calterel.Gui.Common
+{
+    /// <summary>
+    /// The method invoker.
+    /// </summary>
+    public delegate void MethodInvoker();
+}
