@@ -96,6 +96,8 @@ namespace Calterel.Gui
             {
                 MoveNextScreenAni = LayoutRoot.Resources["MoveNextScreenAni"] as Storyboard;
                 MovePrevScreenAni = LayoutRoot.Resources["MovePrevScreenAni"] as Storyboard;
+                Storyboard.SetTarget(MoveNextScreenAni, HostContainerStack);
+                Storyboard.SetTarget(MovePrevScreenAni, HostContainerStack);
                 MoveNextScreenAni.Completed += new EventHandler(onMoveNextScreenAni_Completed);
                 MovePrevScreenAni.Completed += new EventHandler(onMovePrevScreenAni_Completed);
             }
@@ -1127,6 +1129,7 @@ namespace Calterel.Gui
             isUserCloseClick_ = false;
             this.Close();
             hostWindow.Show();
+            GuiController.Instance.SetWin32Handle("HostContainer", (uint)new WindowInteropHelper(hostWindow).Handle.ToInt64());
             hostWindow.StartMain(id, data);
         }
 
