@@ -369,7 +369,7 @@ namespace Calterel.Gui.Controller
      * @param changeOnly [in] if true, only changed properties are included.
      * @exception None
      */
-    public string GetScanPropertyData(bool changeOnly)
+    public string GetScanPropertyData(bool changeOnly = false)
     {
       string payload = "";
 
