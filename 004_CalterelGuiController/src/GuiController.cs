@@ -18,7 +18,7 @@ namespace Calterel.Gui.Controller
   public class GuiController : IController
   {
     private static GuiController instance_ = new GuiController();
-    private object container_;                                  //!< IActivityContainer receiving callbacks
+    private IActivityContainer container_;                      //!< Receives the callbacks, shows message boxes
     private ScanDeviceInfo deviceInfo_ = new ScanDeviceInfo();  //!< Current scanner
     private bool deviceKnown_ = false;                          //!< Current scanner taken from the command line or the history
     private ShortCutInfo shortCutInfo_ = new ShortCutInfo();
@@ -270,7 +270,7 @@ namespace Calterel.Gui.Controller
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void DeliverCallback(string id, string data)
     {
-      ((IActivityContainer)container_).OnUICallback(id, data);
+      container_.OnUICallback(id, data);
     }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
@@ -280,7 +280,7 @@ namespace Calterel.Gui.Controller
       {
         return 1;
       }
-      return ((IActivityContainer)container_).ShowMessageBox(args);
+      return container_.ShowMessageBox(args);
     }
 
     private const uint SC_CLOSE = 0xF060;

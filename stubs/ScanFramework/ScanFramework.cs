@@ -46,7 +46,7 @@ namespace ScanFramework
     /// Folder of the user's presets, device history and save settings.
     private static string UserFile(string name)
     {
-      return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Calterel", "ScanCenter", name);
+      return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Calterel", "ScanCenter", name);
     }
 
     private static XElement LoadUser(string name, string root)

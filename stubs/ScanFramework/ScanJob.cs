@@ -413,7 +413,7 @@ namespace ScanFramework
       {
         return string.Concat(stored.Nodes());
       }
-      string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Scans");
+      string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create), "Scans");
       return new XElement("showFileSave", "False").ToString() + new XElement("directory", folder) + new XElement("filename", "scan");
     }
 
