@@ -122,16 +122,19 @@ namespace ScanFramework
       string path = SavePages(job_, settings, "MainPage");
       DeletePages(job_);
       job_ = null;
-      Raise("MainPage", "ScanStatus.Finished", path);
+      if (path != null)
+      {
+        Raise("MainPage", "ScanStatus.Finished", path);
+      }
       if (inWorkflow_)
       {
         inWorkflow_ = false;
-        Raise("MainPage", "WorkFlowStatus.Done", "");
+        Raise("MainPage", path != null ? "WorkFlowStatus.Done" : "WorkFlowStatus.Failed", "");
       }
     }
 
     /// Copies the pages into the save folder ("<filename>_0001.png", ...; e-mail pages into the temp
-    /// folder) and returns the first saved file.
+    /// folder) and returns the first saved file; null (and ScanStatus.Failed) when the folder cannot be written.
     private string SavePages(List<Page> pages, XElement settings, string target)
     {
       bool email = presetType_.Equals("EMAIL");
@@ -141,21 +144,29 @@ namespace ScanFramework
       string name = Value(settings, "filename");
       folder = email ? Path.Combine(Path.GetTempPath(), "ScanCenter", "email") : (folder.Length > 0 ? folder : Value(stored, "directory"));
       name = name.Length > 0 ? name : (Value(stored, "filename").Length > 0 ? Value(stored, "filename") : "scan");
-      Directory.CreateDirectory(folder);
       string first = "";
-      int number = 1;
-      foreach (Page page in pages)
+      try
       {
-        string file;
-        while (File.Exists(file = Path.Combine(folder, string.Format("{0}_{1:0000}.png", name, number))))
+        Directory.CreateDirectory(folder);
+        int number = 1;
+        foreach (Page page in pages)
         {
-          number++;
+          string file;
+          while (File.Exists(file = Path.Combine(folder, string.Format("{0}_{1:0000}.png", name, number))))
+          {
+            number++;
+          }
+          File.Copy(page.File, file);
+          if (first.Length == 0)
+          {
+            first = file;
+          }
         }
-        File.Copy(page.File, file);
-        if (first.Length == 0)
-        {
-          first = file;
-        }
+      }
+      catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+      {
+        Raise(target, "ScanStatus.Failed", "");
+        return null;
       }
       return first;
     }
@@ -402,7 +413,10 @@ namespace ScanFramework
     private void CommitReviewImages(XElement settings)
     {
       string path = SavePages(review_, settings, "ReviewPage");
-      Raise("ReviewPage", presetType_.Equals("EMAIL") ? "EmailScan.End" : "FileSave.End", path);
+      if (path != null)
+      {
+        Raise("ReviewPage", presetType_.Equals("EMAIL") ? "EmailScan.End" : "FileSave.End", path);
+      }
     }
 
     /// Save settings (F15): stored by SetSaveSettings, else the Scans folder in the user's documents.
