@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Calterel.Gui;
 using Calterel.Gui.Controller;
 using Xunit;
 
@@ -122,37 +123,42 @@ namespace ScanCenter.Tests
         }
 
         [Fact]
-        public void PresetsAreListedSavedWithShortcutAndDeleted()
+        public void PresetsAreListedSelectedSavedWithShortcutAndDeleted()
         {
             Connect("Office MFP", "127.0.0.1");
             Fw("MODULE_SCAN.SetSelectedDevice", "<Device><name>Office MFP</name><ip>127.0.0.1</ip></Device>");
             SytatiaScanDataManager manager = DataManager();
-            XElement list = XElement.Parse(manager.GetPresetsData());
-            Assert.Equal("true", (string)list.Element("_PDF").Attribute("isDefSelected"));
-            Assert.Equal("true", (string)list.Element("_PDF").Attribute("isFactoryDefault"));
+            // PresetPage.CreatePresetLayout
+            PresetAdapter presets = PresetAdapter.Instance;
+            presets.Initialize(ctrl_, manager.GetPresetsData(), Fw("MODULE_SCAN.getPresetIcons"));
+            Assert.Equal("_PDF", presets.GetDefaultSelectedPreset());
+            Assert.Equal("_PDF", presets.GetCurrentSelectedPreset());
+            Assert.Equal("^[COLOR_MODE]^/icons/pdf_main.png", presets.GetPresetItem("_PDF").mainPageImage_);
+            presets.SelectPreset("_PHOTO", true);
+            Assert.Equal("_PHOTO", presets.GetCurrentSelectedPreset());
 
             // PresetSaveDialog result (F12), as SettingsPage.AddPresetToList hands it on
-            string saved = "<presetxml><_T0ZGSUNF name=\"Office\" isCurSelected=\"True\" isDefSelected=\"False\" isFactoryDefault=\"False\" hasDesktopShortcut=\"True\" hasPreview=\"False\" icon=\"ICON_DOC\" presetType=\"PDF\">" +
-                "<MainPage><ScanConfigData><Property name= \"colordepth\" select=\"COLORDEPTH_GRAY\" /></ScanConfigData></MainPage></_T0ZGSUNF></presetxml>" +
-                ":<extraData><isNewPreset>True</isNewPreset><oldPresetId>_PDF</oldPresetId><preview>False</preview><NewPresetId>_T0ZGSUNF</NewPresetId></extraData>";
-            Fw("MODULE_SCAN.SavePreset", saved);
-            list = XElement.Parse(manager.GetPresetsData());
-            XElement office = list.Element("_T0ZGSUNF");
-            Assert.Equal("false", (string)office.Attribute("isFactoryDefault"));
-            Assert.Equal("true", (string)office.Attribute("hasDesktopShortcut"));
-            Assert.Equal("true", Fw("MODULE_SCAN.CheckShortcutForCurrentDevice", "_T0ZGSUNF"));
+            string presetXml = "<presetxml><_T0ZGSUNF name=\"Office\" isCurSelected=\"True\" isDefSelected=\"False\" isFactoryDefault=\"False\" hasDesktopShortcut=\"True\" hasPreview=\"False\" icon=\"ICON_DOC\" presetType=\"PDF\">" +
+                "<MainPage><ScanConfigData><Property name= \"colordepth\" select=\"COLORDEPTH_GRAY\" /></ScanConfigData></MainPage></_T0ZGSUNF></presetxml>";
+            Assert.Equal("_T0ZGSUNF", presets.AddPreset(presetXml));
+            Fw("MODULE_SCAN.SavePreset", presetXml + ":<extraData><isNewPreset>True</isNewPreset><oldPresetId>_PDF</oldPresetId><preview>False</preview><NewPresetId>_T0ZGSUNF</NewPresetId></extraData>");
+            presets.UpdatePresetInformation(manager.GetPresetsData());
+            Assert.Equal(1, presets.GetCustomPresetCount());
+            Assert.True(presets.GetPresetItem("_T0ZGSUNF").hasDesktopShortcut_);
+            Assert.Equal("_T0ZGSUNF", presets.GetCurrentSelectedPreset());
+            Assert.True(presets.CheckShortcutAvailability("_T0ZGSUNF"));
             Assert.Equal("true", Fw("MODULE_SCAN.IsDesktopShortcutExists", "Office"));
             Assert.Equal("false", Fw("MODULE_SCAN.GetPresetAttributeValue", "<PresetType>USER</PresetType><PresetId>_T0ZGSUNF</PresetId><AttributeName>hasPreview</AttributeName>"));
             // SettingsPage reads the preset's settings
             Assert.Equal("Office", manager.PopulatePresetData(manager.GetPresetsData("_T0ZGSUNF", false)));
 
-            // deleted (PresetAdapter.RemovePreset payload)
-            Fw("MODULE_SCAN.DeletePreset", "<PresetData><isfactory>False</isfactory><presetid>_T0ZGSUNF</presetid></PresetData>");
-            Assert.Null(XElement.Parse(manager.GetPresetsData()).Element("_T0ZGSUNF"));
+            // deleted, for good; a factory preset is not
+            Assert.True(presets.RemovePreset("_T0ZGSUNF"));
+            Assert.True(presets.RemovePreset("_PDF"));
+            presets.UpdatePresetInformation(manager.GetPresetsData());
+            Assert.False(presets.isPresetExists("_T0ZGSUNF"));
+            Assert.True(presets.isPresetExists("_PDF"));
             Assert.Equal("false", Fw("MODULE_SCAN.IsDesktopShortcutExists", "Office"));
-            // a factory preset cannot be deleted
-            Fw("MODULE_SCAN.DeletePreset", "<PresetData><isfactory>True</isfactory><presetid>_PDF</presetid></PresetData>");
-            Assert.NotNull(XElement.Parse(manager.GetPresetsData()).Element("_PDF"));
         }
 
         [Fact]
