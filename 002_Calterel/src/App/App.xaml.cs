@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
+using System.Windows.Threading;
 using Calterel.Gui;
 using Calterel.Gui.Controller;
 
@@ -43,7 +44,9 @@ namespace Calterel.App {
             controller.SetWin32Handle("HostContainer", (uint)new WindowInteropHelper(hostWindow).Handle.ToInt64());
             hostWindow.StartMain(id, "");
             if (showAbout) {
-                Dispatcher.BeginInvoke(new Func<Window, bool>(HostContainer.ShowAboutDialog), hostWindow);
+                // once the start screen is up
+                Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle,
+                    new Func<Window, bool>(HostContainer.ShowAboutDialog), hostWindow);
             }
         }
 
