@@ -19,6 +19,7 @@ namespace Calterel.Gui.Controls
         public SytatiaImageButton()
         {
             imageicon = new Image();
+            ButtonId = "";
             this.Content = imageicon;
         }
 

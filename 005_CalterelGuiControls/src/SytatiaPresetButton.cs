@@ -26,7 +26,6 @@ namespace Calterel.Gui.Controls
             textBlock_.HorizontalAlignment = HorizontalAlignment.Center;
             textBlock_.TextWrapping = TextWrapping.Wrap;
             panel.Children.Add(textBlock_);
-            ButtonId = "";
         }
 
         public string ButtonText
