@@ -21,6 +21,7 @@ namespace Calterel.Gui.Controls
         private string screenPropertyId_ = "";
         private string propertyId_ = "";
         private string controlLabel_ = "";
+        private string errorMessage_ = "";
         private bool isValidPropertyData_;
         private bool isInternalEvent_;
         private bool populating_;
@@ -118,7 +119,7 @@ namespace Calterel.Gui.Controls
                 {
                     IsInvalidValueSelected = true;
                     XElement msg = root.Element("usermsg");
-                    controlLabel_ = msg != null ? msg.Value : "";
+                    errorMessage_ = msg != null ? msg.Value : "";
                 }
             }
             catch (Exception ex)
@@ -139,22 +140,8 @@ namespace Calterel.Gui.Controls
             get { return screenPropertyId_; }
             set
             {
-                string oldScreenId = screenId_;
                 screenPropertyId_ = value;
-                string[] ids = screenPropertyId_.Split(new char[] { '.' });
-                if (ids.Length == 2)
-                {
-                    screenId_ = ids[0];
-                    propertyId_ = ids[1];
-                    if (!oldScreenId.Equals(screenId_))
-                    {
-                        if (oldScreenId.Length > 0)
-                        {
-                            SytatiaPropertyManager.Instance.UnregisterProperyControl(oldScreenId, this);
-                        }
-                        SytatiaPropertyManager.Instance.RegisterPropertyControl(this.ScreenId, this);
-                    }
-                }
+                ScreenProperty.Register(this, value, ref screenId_, ref propertyId_);
             }
         }
 
@@ -215,7 +202,7 @@ namespace Calterel.Gui.Controls
             {
                 if (IsInvalidValueSelected)
                 {
-                    SytatiaPropertyManager.Instance.ShowControlError(this, controlLabel_);
+                    SytatiaPropertyManager.Instance.ShowControlError(this, errorMessage_);
                 }
                 return IsInvalidValueSelected;
             }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Input;
 
@@ -22,6 +23,16 @@ namespace Calterel.Gui.Controls
                 isToggle_ = true;
                 isButtonPressed_ = value;
                 this.BorderThickness = new Thickness(value ? 2 : 1);
+            }
+        }
+
+        /// keeps a Content given in XAML as the button text (SytatiaButton rewrites Content from Text when loaded)
+        protected override void OnInitialized(EventArgs e)
+        {
+            base.OnInitialized(e);
+            if (this.Text.Length == 0 && this.Content is string)
+            {
+                this.Text = (string)this.Content;
             }
         }
 

@@ -1,5 +1,7 @@
 using System.Windows.Automation.Peers;
 
+using Calterel.Gui.Common.Property;
+
 namespace Calterel.Gui.Controls.Automation
 {
     public class SytatiaButtonAutomationPeer : ButtonAutomationPeer
@@ -12,6 +14,15 @@ namespace Calterel.Gui.Controls.Automation
         SytatiaButton OwnerControl
         {
             get { return Owner as SytatiaButton; }
+        }
+
+        protected override string GetNameCore()
+        {
+            if (OwnerControl.SytatiaLabel.Length > 0)
+            {
+                return SytatiaPropertyManager.Instance.GetLocalString(OwnerControl.SytatiaLabel, true);
+            }
+            return base.GetNameCore();
         }
 
         protected override string GetClassNameCore()

@@ -14,6 +14,21 @@ namespace Calterel.Gui.Controls.Automation
             get { return Owner as SytatiaDeviceItem; }
         }
 
+        protected override string GetNameCore()
+        {
+            return OwnerControl.GetDeviceInfo();
+        }
+
+        protected override string GetAutomationIdCore()
+        {
+            return OwnerControl.DeviceItemIndex;
+        }
+
+        protected override AutomationControlType GetAutomationControlTypeCore()
+        {
+            return AutomationControlType.ListItem;
+        }
+
         protected override string GetClassNameCore()
         {
             return "SytatiaDeviceItem";
