@@ -206,7 +206,7 @@ namespace RedBudWPF.RedBudUI
         public static String GetExePrefix()
         {
             String sPrefix = "";
-            String strDllName = Assembly.GetExecutingAssembly().CodeBase;
+            String strDllName = Environment.ProcessPath;
             String sFilename = Path.GetFileName(strDllName);
             
             String sFilenameUpper = sFilename.ToUpper();
