@@ -91,7 +91,7 @@ static wch *ToUtf16(const char *s)
     return r;
 }
 
-static FILE *OpenFile(const char *name, const char *mode)
+static FILE *OpenPath(const char *name, const char *mode)
 {
 #ifdef _WIN32
     wch *wname = ToUtf16(name), wmode[3] = { (wch)mode[0], (wch)mode[1], 0 };
@@ -150,9 +150,9 @@ static void *ReportThread(void *unused)
 }
 
 /* reads a whole file; NULL if it cannot be read */
-static char *ReadFile_(const char *name)
+static char *ReadPath(const char *name)
 {
-    FILE *f = OpenFile(name, "rb");
+    FILE *f = OpenPath(name, "rb");
     if (!f) return NULL;
     fseek(f, 0, SEEK_END);
     long n = ftell(f);
@@ -208,7 +208,7 @@ SCF_EXPORT uint32_t SCF_CALL RedBudFWInitialize(CallBack fn, const wch *cfg, con
         if (*p == '"') { name = ++p; end = '"'; }
         while (*p && *p != end && (end == '"' || *p != '|')) p++;
         if (*p) *p++ = 0;
-        char *xml = ReadFile_(name);
+        char *xml = ReadPath(name);
         if (xml) Queue(xml);
     }
     free(line);
@@ -226,7 +226,7 @@ SCF_EXPORT void SCF_CALL RedBudFWTakeAction(const wch *info)
     char *action = ToUtf8(info), path[1024];
     TempLogPath(path, sizeof path);
     Lock();
-    FILE *log = OpenFile(path, "ab");
+    FILE *log = OpenPath(path, "ab");
     if (log) { fprintf(log, "%s\n", action); fclose(log); }
     if (strstr(action, "RBSENDSETTINGS")) Element(action, "Settings", m_settings, sizeof m_settings);
     if (strstr(action, "RBSENDSETTINGS") || strstr(action, "RBSENDLANGSETTINGS")) {
