@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using RedBudWPF.RBDataStore;
 using RedBudWPF.RBUIWriter;
-using RedBudWPF.RBUIWriter.RBUIControlActions;
 
 namespace RedBudWPF
 {

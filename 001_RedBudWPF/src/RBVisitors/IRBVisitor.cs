@@ -1,7 +1,6 @@
 using RedBudWPF.RedBudUI ;
 using RedBudWPF.RBDataStore ;
 using RedBudWPF.RBVisitors.RBRenderers ;
-using RedBudWPF.LocaleService;
 using RedBudWPF.UIWriter;
 using RedBudWPF.Utility;
 using RedBudWPF.RedBudUI.UICommands;

@@ -75,24 +75,24 @@ namespace RedBudWPF.RedBudUI {
 
                 switch (iBtnType)
                 {
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnAboutMenu:
+                    case (int)SettingsButtonTag.SettingAbout:
                         settingsStr = RBGenericUtilConst.AboutDlgParam;
                         SetAction(settingsStr);
                         break;
 
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnOk:
+                    case (int)SettingsButtonTag.SettingsOK:
                         // This is the OK Button
                         settingsStr = GetUIElementProperty();
                         SetAction(settingsStr);
                         this.Close();
                         break;
 
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnApply:
+                    case (int)SettingsButtonTag.SettingsApply:
                         settingsStr = GetUIElementProperty();
                         SetAction(settingsStr);
                         break;
 
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnCancel:
+                    case (int)SettingsButtonTag.SettingsCancel:
                         this.Close();
                         break;
                 }

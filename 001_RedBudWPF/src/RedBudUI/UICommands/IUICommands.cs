@@ -1,8 +1,6 @@
 using System.Windows;
 using RedBudWPF.UIWriter;
 using RedBudWPF.RedBudUI;
-using RBCustomControls;
-using RedBudWPF.Adapter;
 
 namespace RedBudWPF.RedBudUI.UICommands
 {
