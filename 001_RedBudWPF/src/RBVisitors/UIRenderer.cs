@@ -236,9 +236,9 @@ namespace RedBudWPF.RBVisitors
             int
                 iStatus = -1;
 
-            foreach (KeyValuePair<nodeType, RBUIControlProperties.RBUITabItemProp> kvp in m_share.TabDict)
+            foreach (KeyValuePair<nodeType, RBUIWriter.RBUIControlProperties.RBUITabItemProp> kvp in m_share.TabDict)
             {
-                RBUIControlProperties.RBUITabItemProp
+                RBUIWriter.RBUIControlProperties.RBUITabItemProp
                     tabItem = kvp.Value;
                 iStatus = m_uiWriter.Draw(m_parentEl, tabItem);
             }

@@ -263,9 +263,11 @@ namespace RedBudWPF.RedBudUI {
 
                     isChecked = settingsDS.GetShowMaximizedSettings();
                     SetRadioButtonValue(dlgMinRadio, (isChecked==0)?true:false);
+                    SetRadioButtonValue(dlgMaxRadio, isChecked != 0);
 
                     isChecked = settingsDS.GetAutoCloseSettings();
                     SetRadioButtonValue(manCloseRadio, (isChecked == -1) ? true : false);
+                    SetRadioButtonValue(autoCloseRadio, isChecked > 0);
                     if (isChecked > 0)
                     {
                         afterthirtysecs.IsSelected = (isChecked == 30 ? true : false);

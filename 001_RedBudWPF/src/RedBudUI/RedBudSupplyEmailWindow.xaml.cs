@@ -29,6 +29,15 @@ namespace RedBudWPF.RedBudUI
 
         #region Public methods
 
+        /*! \brief Removes the window from the window handler table and marks it closed,
+         *  so the next e-mail document for the printer opens a new window.
+         */
+        protected override void OnClosing(System.ComponentModel.CancelEventArgs e)
+        {
+            UnRegisterWindow(m_sUniqueID);
+            m_closed = true;
+        }
+
         /*! \brief Fills the dialog from the data store and shows it modally.
          \param[in] bWndStateMaximized - maximized flag (not used in this dialog).
          * \param[in] bIsTesting - For testing purpose.

@@ -14,7 +14,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         private string m_sTabContentDesc = "";
 
         public RBUITabItemProp(String elemId, double width, double height, string desc, string sTabContentDesc, RBMargin margin, bool ScrollViewOn = true)
-            : base(elemId, width, height, margin)
+            : base(elemId, width, height, margin, false, false)
         {
             setDesc(desc);
             m_WPFelement = null;
