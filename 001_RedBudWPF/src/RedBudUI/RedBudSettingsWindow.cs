@@ -75,24 +75,24 @@ namespace RedBudWPF.RedBudUI {
 
                 switch (iBtnType)
                 {
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnAboutMenu:
+                    case (int)SettingsButtonTag.SettingAbout:
                         settingsStr = RBGenericUtilConst.AboutDlgParam;
                         SetAction(settingsStr);
                         break;
 
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnOk:
+                    case (int)SettingsButtonTag.SettingsOK:
                         // This is the OK Button
                         settingsStr = GetUIElementProperty();
                         SetAction(settingsStr);
                         this.Close();
                         break;
 
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnApply:
+                    case (int)SettingsButtonTag.SettingsApply:
                         settingsStr = GetUIElementProperty();
                         SetAction(settingsStr);
                         break;
 
-                    case (int)RBGenericUtilConst.SettingsBtnType.btnCancel:
+                    case (int)SettingsButtonTag.SettingsCancel:
                         this.Close();
                         break;
                 }
@@ -263,9 +263,11 @@ namespace RedBudWPF.RedBudUI {
 
                     isChecked = settingsDS.GetShowMaximizedSettings();
                     SetRadioButtonValue(dlgMinRadio, (isChecked==0)?true:false);
+                    SetRadioButtonValue(dlgMaxRadio, isChecked != 0);
 
                     isChecked = settingsDS.GetAutoCloseSettings();
                     SetRadioButtonValue(manCloseRadio, (isChecked == -1) ? true : false);
+                    SetRadioButtonValue(autoCloseRadio, isChecked > 0);
                     if (isChecked > 0)
                     {
                         afterthirtysecs.IsSelected = (isChecked == 30 ? true : false);
