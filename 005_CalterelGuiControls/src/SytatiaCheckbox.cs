@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Windows;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
@@ -14,7 +15,8 @@ namespace Calterel.Gui.Controls
 {
     /// <summary>
     /// Check box whose text is a localized string id (SytatiaLabel); as a scan property control
-    /// (ScreenPropertyId) it reads and writes &lt;Property name="id" select="true|false" /&gt;.
+    /// (ScreenPropertyId) it reads &lt;Property name="id" select="ON"&gt;&lt;item id="OFF"/&gt;&lt;item id="ON"/&gt;&lt;/Property&gt;
+    /// (first item = unchecked, second = checked) or, without items, select="true|false"; it writes the same select value.
     /// </summary>
     public class SytatiaCheckbox : CheckBox, IScanPropertyControl
     {
@@ -24,6 +26,8 @@ namespace Calterel.Gui.Controls
         private string propertyId_ = "";
         private bool populating_;
         private bool isDirty_;
+        private string offId_ = "false";
+        private string onId_ = "true";
 
         public string SytatiaLabel
         {
@@ -72,11 +76,11 @@ namespace Calterel.Gui.Controls
 
         private string SelectValue
         {
-            get { return (IsChecked == true) ? "true" : "false"; }
+            get { return (IsChecked == true) ? onId_ : offId_; }
             set
             {
                 populating_ = true;
-                IsChecked = value.Equals("true", StringComparison.InvariantCultureIgnoreCase) || value.Equals("1");
+                IsChecked = value.Equals(onId_, StringComparison.InvariantCultureIgnoreCase) || value.Equals("1");
                 populating_ = false;
             }
         }
@@ -139,6 +143,9 @@ namespace Calterel.Gui.Controls
 
         public bool PopulateControlData(string xmlData)
         {
+            List<XElement> items = XDocument.Parse(xmlData).Root.Elements().ToList();
+            offId_ = items.Count == 2 ? (string)items[0].Attribute("id") : "false";
+            onId_ = items.Count == 2 ? (string)items[1].Attribute("id") : "true";
             CurrentPropertyValue = xmlData;
             IsInternalEvent = false;
             IsValidPropertyData = true;

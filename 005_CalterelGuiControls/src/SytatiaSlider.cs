@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
@@ -14,8 +15,9 @@ namespace Calterel.Gui.Controls
 {
     /// <summary>
     /// Slider (0-100, whole steps) raising TimedValueChange once the value has settled; as a scan property
-    /// control (ScreenPropertyId) it reads &lt;Property name="id" select="50" min="0" max="100" /&gt; and writes
-    /// &lt;Property name="id" select="50" /&gt;.
+    /// control (ScreenPropertyId) it reads &lt;Property name="id" select="50" min="0" max="100" /&gt; or a list
+    /// &lt;Property name="id" select="B"&gt;&lt;item id="A"/&gt;&lt;item id="B"/&gt;...&lt;/Property&gt; (one step per item)
+    /// and writes &lt;Property name="id" select="50|B" /&gt;.
     /// </summary>
     public class SytatiaSlider : Slider, IScanPropertyControl
     {
@@ -26,6 +28,7 @@ namespace Calterel.Gui.Controls
         private string propertyId_ = "";
         private bool populating_;
         private bool isDirty_;
+        private List<string> itemIds_ = new List<string>();
 
         public event RoutedPropertyChangedEventHandler<double> TimedValueChange;
 
@@ -86,11 +89,16 @@ namespace Calterel.Gui.Controls
 
         private string SelectValue
         {
-            get { return this.Value.ToString(CultureInfo.InvariantCulture); }
+            get
+            {
+                if (itemIds_.Count > 0)
+                    return itemIds_[(int)this.Value];
+                return this.Value.ToString(CultureInfo.InvariantCulture);
+            }
             set
             {
                 populating_ = true;
-                this.Value = double.Parse(value, CultureInfo.InvariantCulture);
+                this.Value = itemIds_.Count > 0 ? Math.Max(0, itemIds_.IndexOf(value)) : double.Parse(value, CultureInfo.InvariantCulture);
                 populating_ = false;
             }
         }
@@ -154,12 +162,13 @@ namespace Calterel.Gui.Controls
         public bool PopulateControlData(string xmlData)
         {
             XElement root = XDocument.Parse(xmlData).Root;
+            itemIds_ = root.Elements().Select(item => (string)item.Attribute("id")).Where(id => id != null).ToList();
             XAttribute min = root.Attribute("min");
             XAttribute max = root.Attribute("max");
-            if (min != null)
-                this.Minimum = double.Parse(min.Value, CultureInfo.InvariantCulture);
-            if (max != null)
-                this.Maximum = double.Parse(max.Value, CultureInfo.InvariantCulture);
+            populating_ = true;
+            this.Minimum = itemIds_.Count > 0 ? 0 : (min != null ? double.Parse(min.Value, CultureInfo.InvariantCulture) : 0);
+            this.Maximum = itemIds_.Count > 0 ? itemIds_.Count - 1 : (max != null ? double.Parse(max.Value, CultureInfo.InvariantCulture) : 100);
+            populating_ = false;
             CurrentPropertyValue = xmlData;
             IsInternalEvent = false;
             IsValidPropertyData = true;

@@ -11,7 +11,7 @@ namespace Calterel.Gui.Controls
 {
     /// <summary>
     /// Scrolling column of image buttons (page thumbnails, icon drawer), filled by UpdateThumbnails from
-    /// &lt;Thumbnails select="2"&gt;&lt;item id="1"&gt;image path&lt;/item&gt;...&lt;/Thumbnails&gt; (root name free;
+    /// &lt;Thumbnails&gt;&lt;Thumbnail id="1" image="path" selected="true|false"/&gt;...&lt;/Thumbnails&gt; (element names free;
     /// id = ButtonId, e.g. the page number; a path is a file path/URI or an image path relative to res/images).
     /// A click selects the button and raises SelectionChanged, then ButtonClicked, with the button as sender.
     /// </summary>
@@ -75,12 +75,11 @@ namespace Calterel.Gui.Controls
         {
             ClearAllImages();
             XElement root = XDocument.Parse(xml).Root;
-            string select = (string)root.Attribute("select") ?? "";
             foreach (XElement item in root.Elements())
             {
                 SytatiaImageButton button = new SytatiaImageButton();
                 button.ButtonId = (string)item.Attribute("id") ?? "";
-                string path = item.Value.Trim();
+                string path = (string)item.Attribute("image") ?? "";
                 if (IsFilePath(path))
                 {
                     button.ButtonImage = path;
@@ -96,7 +95,7 @@ namespace Calterel.Gui.Controls
                 button.Margin = new Thickness(2);
                 button.BtnClickHandler += new EventHandler(onButtonClick);
                 panel_.Children.Add(button);
-                if (button.ButtonId.Equals(select))
+                if (((string)item.Attribute("selected") ?? "").Equals("true", StringComparison.InvariantCultureIgnoreCase))
                 {
                     Select(button);
                 }
