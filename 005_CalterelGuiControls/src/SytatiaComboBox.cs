@@ -13,7 +13,8 @@ namespace Calterel.Gui.Controls
 {
     /// <summary>
     /// Combo box of a scan property (or of the device list): items are PropertyData parsed from
-    /// &lt;Property name="id" select="itemId"&gt;&lt;item id="itemId"&gt;Text&lt;/item&gt;...&lt;/Property&gt;.
+    /// &lt;Property name="id" select="itemId"&gt;&lt;item id="itemId"&gt;Text&lt;/item&gt;...&lt;/Property&gt;
+    /// (the items of a nested group are listed in line).
     /// </summary>
     public class SytatiaComboBox : ComboBox, IScanPropertyControl
     {
@@ -45,7 +46,7 @@ namespace Calterel.Gui.Controls
             try
             {
                 this.Items.Clear();
-                foreach (XElement child in xmlDoc.Root.Elements())
+                foreach (XElement child in xmlDoc.Root.Descendants())
                 {
                     XAttribute idAttr = child.Attribute("id");
                     if (idAttr == null)
