@@ -254,7 +254,7 @@ namespace ScanFramework
           return PageInfo();
         case "GetThumnailList": Raise("ReviewPage", "UpdateThumbnailList.Success", Thumbnails()); return "";
         case "GetCurrentImageDimension":
-          return Dimension(PageAt(request).PaperSize);
+          return Dimension(PageAt(request).PaperSize, Rotated(PageAt(request)));
         case "GetAutoCropInfo": return GetAutoCropInfo(request);
         case "GetPreviousCropDimension": return current_ < 0 ? "<croprect>0,0,0,0</croprect>" : review_[current_].PrevCrop;
         case "SaveCurrentCropDimension":
@@ -294,24 +294,24 @@ namespace ScanFramework
       current_ = -1;
     }
 
-    /// Page size in the user's units (cm or inch), width and height.
+    /// Page size in inches (the UI shows cm where the region is metric), width and height.
     private static double[] PageSize(string paperSize)
     {
       XElement item = ScanConfig().Descendants("item").FirstOrDefault(i => (string)i.Attribute("id") == paperSize && i.Attribute("width") != null)
         ?? ScanConfig().Descendants("item").First(i => i.Attribute("width") != null);
-      double unit = RegionInfo.CurrentRegion.IsMetric ? 10.0 : 25.4;
-      return new double[] { Math.Round((double)item.Attribute("width") / unit, 2), Math.Round((double)item.Attribute("height") / unit, 2) };
+      return new double[] { Math.Round((double)item.Attribute("width") / 25.4, 2), Math.Round((double)item.Attribute("height") / 25.4, 2) };
     }
 
-    /// Dimension (F18) of a paper size; the preview fits a 214 x 248 frame.
-    private static string Dimension(string paperSize)
+    /// Dimension (F18) of a paper size (as scanned); the preview, as rotated, fits a 214 x 248 frame.
+    private static string Dimension(string paperSize, double[] preview = null)
     {
       double[] size = PageSize(paperSize);
-      double scale = Math.Min(214 / size[0], 248 / size[1]);
+      preview = preview ?? size;
+      double scale = Math.Min(214 / preview[0], 248 / preview[1]);
       return new XElement("Dimension", new XElement("Size",
         new XAttribute("Height", size[1].ToString(inv_)), new XAttribute("Width", size[0].ToString(inv_)),
-        new XAttribute("Unit", RegionInfo.CurrentRegion.IsMetric ? "cm" : "inch"),
-        new XAttribute("PrevWidth", ((int)(size[0] * scale)).ToString(inv_)), new XAttribute("PrevHeight", ((int)(size[1] * scale)).ToString(inv_)))).ToString(SaveOptions.DisableFormatting);
+        new XAttribute("Unit", "inch"),
+        new XAttribute("PrevWidth", ((int)(preview[0] * scale)).ToString(inv_)), new XAttribute("PrevHeight", ((int)(preview[1] * scale)).ToString(inv_)))).ToString(SaveOptions.DisableFormatting);
     }
 
     /// Width and height of the page as rotated.
@@ -362,7 +362,16 @@ namespace ScanFramework
         string v = e.Value.Trim();
         switch (e.Name.LocalName)
         {
-          case "rotation": page.Rotation = ((double.Parse(v, inv_) % 360) + 360) % 360; break;
+          case "rotation":
+            double rotation = ((double.Parse(v, inv_) % 360) + 360) % 360;
+            if (rotation != page.Rotation)
+            {
+              // the page turns: its crop (and auto-crop) start again from the whole page
+              page.Crop = "";
+              page.AutoCrop = false;
+            }
+            page.Rotation = rotation;
+            break;
           case "croprect": page.Crop = v.Equals("0,0,0,0") ? "" : v; break;
           case "brightness": page.Brightness = double.Parse(v, inv_); break;
           case "contrast": page.Contrast = double.Parse(v, inv_); break;
@@ -380,7 +389,7 @@ namespace ScanFramework
       XElement info = new XElement("PageInfo", new XElement("totalpagecount", review_.Count));
       if (current_ < 0)
       {
-        info.AddFirst(new XElement("validpage", 0));
+        info.Add(new XElement("validpage", 0));
         return info.ToString(SaveOptions.DisableFormatting);
       }
       Page page = review_[current_];

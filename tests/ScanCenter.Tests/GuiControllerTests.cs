@@ -228,6 +228,34 @@ namespace ScanCenter.Tests
             Assert.Equal("", Fw("MODULE_REVIEW.GetCurrentPageInfo"));
         }
 
+        /// ReviewPage reads the page in inches (SytatiaCrop and the spinners convert to cm) and swaps width and
+        /// height itself for a turned page, while the preview size is the turned preview's.
+        [Fact]
+        public void ReviewCropIsInInchesAndStartsAgainWhenThePageTurns()
+        {
+            Connect("Office MFP", "127.0.0.1");
+            Fw("MODULE_REVIEW.ResetScanPages");
+            Fw("MODULE_SCAN.SetScanConfigInfo", "<ScanConfigData><Property name= \"docsource\" select=\"DOCSOURCE_FLATBED\" /><Property name= \"papersize\" select=\"PAPERSIZE_A4\" /></ScanConfigData>");
+            Fw("MODULE_SCAN.StartScan", "<mode>1</mode><isreview>1</isreview>");
+            XElement size = Page(Fw("MODULE_REVIEW.GetCurrentImageDimension", "<pagenumber>1</pagenumber>")).Elements().First();
+            Assert.Equal("8.27", (string)size.Attribute("Width"));
+            Assert.Equal("11.69", (string)size.Attribute("Height"));
+            Assert.True((int)size.Attribute("PrevWidth") < (int)size.Attribute("PrevHeight"));
+
+            Fw("MODULE_REVIEW.GetAutoCropInfo", "<rotation>0</rotation><autocrop>1</autocrop>");
+            Fw("MODULE_REVIEW.ApplyImageProcessing", "<pagenumber>1</pagenumber><rotation>90</rotation>");
+            XElement page = Page(Fw("MODULE_REVIEW.GetCurrentPageInfo"));
+            Assert.Equal("0,0,11.69,8.27", page.Element("croprect").Value);
+            Assert.Equal("0", page.Element("autocrop").Value);
+            size = Page(Fw("MODULE_REVIEW.GetCurrentImageDimension", "<pagenumber>1</pagenumber>")).Elements().First();
+            Assert.Equal("8.27", (string)size.Attribute("Width"));
+            Assert.True((int)size.Attribute("PrevWidth") > (int)size.Attribute("PrevHeight"));
+
+            // the last page deleted: the page count (Done off) comes before the invalid page that ends the reading
+            Fw("MODULE_REVIEW.DeletePage");
+            Assert.Equal("totalpagecount", Page(Fw("MODULE_REVIEW.MoveFirstPage")).Elements().First().Name.LocalName);
+        }
+
         [Fact]
         public void SilentShortcutScansWithThePresetIntoTheSavedFolder()
         {
