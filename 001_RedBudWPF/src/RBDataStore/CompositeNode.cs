@@ -30,16 +30,15 @@ namespace RedBudWPF.RBDataStore
             {
                 if (m_node == nodeType.kSettingsRootNode)
                 {
-                    ret = visitor.ProcessSettingsRootNode(this);
+                    ret = ProcessChildNodeAfter(visitor.ProcessSettingsRootNode(this), visitor);
                 }
                 else
                 {
-                    ret = visitor.ProcessStatusRootNode(this);
+                    ret = ProcessChildNodeAfter(visitor.ProcessStatusRootNode(this), visitor);
                 }
 
                 if (ret == RedBudAPIConstants.SUCCESS)
                 {
-                    ProcessChildNode(visitor);
                     ret = visitor.ProcessDrawing(this);
                 }
             }
@@ -59,6 +58,16 @@ namespace RedBudWPF.RBDataStore
         public override int GetElementCount()
         {
             return m_children.Count;
+        }
+
+        // After the visitor's call for this node: the children, when that call succeeded.
+        protected int ProcessChildNodeAfter(int ret, IRBVisitor visitor)
+        {
+            if (ret == RedBudAPIConstants.SUCCESS)
+            {
+                ProcessChildNode(visitor);
+            }
+            return ret;
         }
 
         // Visits every child in the order it was added.
@@ -91,16 +100,7 @@ namespace RedBudWPF.RBDataStore
 
         public override int Accept(IRBVisitor visitor)
         {
-            int ret = RedBudAPIConstants.FAILURE;
-            if (visitor != null)
-            {
-                ret = visitor.ProcessJobRootNode(this);
-                if (ret == RedBudAPIConstants.SUCCESS)
-                {
-                    ProcessChildNode(visitor);
-                }
-            }
-            return ret;
+            return (visitor != null) ? ProcessChildNodeAfter(visitor.ProcessJobRootNode(this), visitor) : RedBudAPIConstants.FAILURE;
         }
 
         // The jobs the window has shown, sent back in the ONCLOSE action.
@@ -132,16 +132,7 @@ namespace RedBudWPF.RBDataStore
 
         public override int Accept(IRBVisitor visitor)
         {
-            int ret = RedBudAPIConstants.FAILURE;
-            if (visitor != null)
-            {
-                ret = visitor.ProcessSupplyRootNode(this);
-                if (ret == RedBudAPIConstants.SUCCESS)
-                {
-                    ProcessChildNode(visitor);
-                }
-            }
-            return ret;
+            return (visitor != null) ? ProcessChildNodeAfter(visitor.ProcessSupplyRootNode(this), visitor) : RedBudAPIConstants.FAILURE;
         }
     }
 
@@ -157,16 +148,7 @@ namespace RedBudWPF.RBDataStore
 
         public override int Accept(IRBVisitor visitor)
         {
-            int ret = RedBudAPIConstants.FAILURE;
-            if (visitor != null)
-            {
-                ret = visitor.ProcessAlertWarnRootNode(this);
-                if (ret == RedBudAPIConstants.SUCCESS)
-                {
-                    ProcessChildNode(visitor);
-                }
-            }
-            return ret;
+            return (visitor != null) ? ProcessChildNodeAfter(visitor.ProcessAlertWarnRootNode(this), visitor) : RedBudAPIConstants.FAILURE;
         }
 
         public int GetTotalAlertWrnCount()

@@ -65,20 +65,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         private void CreateButton()
         {
             m_WPFelement = new RBButton();
-            m_WPFelement.Name = getId();
-            if (getWidth() > 0)
-            {
-                m_WPFelement.Width = getWidth();
-            }
-            if (getHeight() > 0)
-            {
-                m_WPFelement.Height = getHeight();
-            }
-            RBMargin margin = getMargin();
-            if (margin != null)
-            {
-                m_WPFelement.Margin = new Thickness(margin.left, margin.top, margin.right, margin.bottom);
-            }
+            setBaseProperty(m_WPFelement);
 
             AccessText accessText = new AccessText();
             accessText.Text = getDesc();

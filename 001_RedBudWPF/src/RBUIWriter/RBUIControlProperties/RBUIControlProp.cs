@@ -105,6 +105,23 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         {
             return m_margin;
         }
+        // Name, size (when given) and margin of the element this item creates.
+        protected void setBaseProperty(FrameworkElement elem)
+        {
+            elem.Name = getId();
+            if (getWidth() > 0)
+            {
+                elem.Width = getWidth();
+            }
+            if (getHeight() > 0)
+            {
+                elem.Height = getHeight();
+            }
+            if (m_margin != null)
+            {
+                elem.Margin = new Thickness(m_margin.left, m_margin.top, m_margin.right, m_margin.bottom);
+            }
+        }
 
         public virtual void AddChild(IRBUIControlsProp item)
         {

@@ -136,20 +136,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         private void CreateGrid()
         {
             m_WPFelement = new Grid();
-            m_WPFelement.Name = getId();
-            if (getWidth() > 0)
-            {
-                m_WPFelement.Width = getWidth();
-            }
-            if (getHeight() > 0)
-            {
-                m_WPFelement.Height = getHeight();
-            }
-            RBMargin margin = getMargin();
-            if (margin != null)
-            {
-                m_WPFelement.Margin = new Thickness(margin.left, margin.top, margin.right, margin.bottom);
-            }
+            setBaseProperty(m_WPFelement);
             m_WPFelement.HorizontalAlignment = HorizontalAlignment.Left;
             m_WPFelement.VerticalAlignment = VerticalAlignment.Top;
 
