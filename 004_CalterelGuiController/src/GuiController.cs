@@ -188,7 +188,7 @@ namespace Calterel.Gui.Controller
      *         (<Devices><Device name=".." ip=".."/>..</Devices>, most recent first).
      *
      * @param lastSelectedList [in] device list of MODULE_SCAN.GetLastSelectedDeviceList
-     * @param enableAll [in] "1" = every entry can be chosen, "0" = only the device search entry
+     * @param enableAll [in] "1" = every entry can be chosen and the first one is selected, "0" = only the device search entry
      */
     private string FormatDeviceList(string lastSelectedList, string enableAll)
     {
@@ -209,10 +209,8 @@ namespace Calterel.Gui.Controller
           }
           combo.Add(item);
         }
-        if (enableAll.Equals("1"))
-        {
-          combo.Attribute("select").Value = "1";
-        }
+        // not connected: nothing chosen, so that repopulating never opens the search or reconnects by itself
+        combo.Attribute("select").Value = enableAll.Equals("1") ? "1" : "";
       }
       combo.Add(new XElement("item", new XAttribute("id", "search"), GetString("LBL_LAUNCH_DEV_SEARCH_SCRN")));
       return combo.ToString(SaveOptions.DisableFormatting);

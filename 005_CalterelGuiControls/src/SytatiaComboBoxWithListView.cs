@@ -215,6 +215,7 @@ namespace Calterel.Gui.Controls {
                     PropertyData data = e.AddedItems[0] as PropertyData;
                     selectedItem = data;
                     this.Tag = data.Value;
+                    NotifyPropertyChange();
                 }
             } else {
                 base.OnSelectionChanged(e);

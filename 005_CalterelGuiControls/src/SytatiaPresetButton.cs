@@ -9,7 +9,8 @@ using Calterel.Gui.Controls.Automation;
 namespace Calterel.Gui.Controls
 {
     /// <summary>
-    /// Preset button: icon above its name; a click goes to the control adapter (OnBeforeClick, then OnItemClick).
+    /// Preset button: icon above its name; a click goes to the control adapter (OnBeforeClick, then OnItemClick)
+    /// and marks the button as selected.
     /// </summary>
     public class SytatiaPresetButton : SytatiaImageButton
     {
@@ -56,6 +57,8 @@ namespace Calterel.Gui.Controls
             if (adapter_ != null && !adapter_.OnBeforeClick(this, EventArgs.Empty))
             {
                 adapter_.OnItemClick(this, EventArgs.Empty);
+                // the adapter unmarks the preset chosen before; the clicked one is the chosen preset now
+                IsSelected = true;
             }
         }
 

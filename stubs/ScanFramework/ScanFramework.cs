@@ -223,8 +223,8 @@ namespace ScanFramework
         }
         found.Add(item);
       }
-      Raise("DEVICE_SELECTION_DIALOG", found.HasElements ? "EnumerationStatus.Success" : "EnumerationStatus.Failed",
-        found.ToString(SaveOptions.DisableFormatting));
+      // an empty list is a success too: the dialog tells "no device found"
+      Raise("DEVICE_SELECTION_DIALOG", "EnumerationStatus.Success", found.ToString(SaveOptions.DisableFormatting));
     }
 
     private static bool InSubnet(string ip, string subnet, string mask)

@@ -105,6 +105,8 @@ namespace ScanCenter.Tests
             // not connected: only the device search can be chosen
             combo = XElement.Parse((string)ctrl_.Invoke("getDeviceList", "0"));
             Assert.Equal("false", (string)combo.Elements("item").First().Attribute("enabled"));
+            // and nothing is chosen: a chosen entry would make PresetPage reconnect or reopen the search
+            Assert.Null(combo.Elements("item").FirstOrDefault(i => (string)i.Attribute("id") == (string)combo.Attribute("select")));
 
             // a USB scanner: no address
             Connect("Desk Scanner", "USB");
