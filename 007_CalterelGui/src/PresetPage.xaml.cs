@@ -289,6 +289,7 @@ namespace Calterel.Gui {
 				CreatePresetLayout();
 				if(!ret) {
 					container_.ShowBusyDialog(false, "");
+					EnableContainersControls(true); //no connection started: the device combo opens the search again
 					container_.PopupClosed += new FWEventHandler(container_OnPopupClosed);
 					DeviceInfo_ = SytatiaPropertyManager.Instance.GetLocalString("LBL_LAUNCH_DEV_SEARCH_SCRN");
 					container_.ShowPopupDialog("DEVICE_SELECTION_DIALOG",true,"","LBL_DEV_SEARCH_SCRN_NAME");
