@@ -80,14 +80,10 @@ namespace Calterel.Gui.Controls
                 SytatiaImageButton button = new SytatiaImageButton();
                 button.ButtonId = (string)item.Attribute("id") ?? "";
                 string path = (string)item.Attribute("image") ?? "";
+                button.ButtonImage = path;
                 if (IsFilePath(path))
                 {
-                    button.ButtonImage = path;
                     button.imageicon.Source = LoadFile(path);
-                }
-                else
-                {
-                    button.ButtonImage = path;
                 }
                 button.ImageWidth = 60;
                 button.ImageHeight = 78;
