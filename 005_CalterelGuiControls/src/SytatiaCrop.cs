@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
-using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Xml.Linq;
 
@@ -268,23 +267,7 @@ namespace Calterel.Gui.Controls
 
         public string ImagePreview
         {
-            set
-            {
-                try
-                {
-                    BitmapImage image = new BitmapImage();
-                    image.BeginInit();
-                    image.CacheOption = BitmapCacheOption.OnLoad;
-                    image.CreateOptions = BitmapCreateOptions.IgnoreImageCache;
-                    image.UriSource = new Uri(value, UriKind.RelativeOrAbsolute);
-                    image.EndInit();
-                    preview_.Source = image;
-                }
-                catch (Exception)
-                {
-                    preview_.Source = null;
-                }
-            }
+            set { preview_.Source = ThumbnailViewer.LoadFile(value); }
         }
 
         public string ImageName { get; set; }

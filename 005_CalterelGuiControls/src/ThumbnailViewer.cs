@@ -98,7 +98,7 @@ namespace Calterel.Gui.Controls
             }
         }
 
-        private static ImageSource LoadFile(string path)
+        internal static ImageSource LoadFile(string path)
         {
             try
             {
