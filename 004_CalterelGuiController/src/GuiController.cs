@@ -4,6 +4,7 @@ namespace Calterel.Gui.Controller
   using System.Collections.Generic;
   using System.Globalization;
   using System.IO;
+  using System.Linq;
   using System.Runtime.CompilerServices;
   using System.Runtime.InteropServices;
   using System.Xml.Linq;
@@ -175,12 +176,7 @@ namespace Calterel.Gui.Controller
       {
         return null;
       }
-      XElement root = XElement.Parse(deviceList);
-      foreach (XElement device in root.Elements())
-      {
-        return device;
-      }
-      return null;
+      return XElement.Parse(deviceList).Elements().FirstOrDefault();
     }
 
     /**
