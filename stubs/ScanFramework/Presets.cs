@@ -16,6 +16,12 @@ namespace ScanFramework
       return presets.Elements().FirstOrDefault(p => p.Name.LocalName.Equals(presetId));
     }
 
+    /// The user preset with this id, else the factory preset.
+    private static XElement FindUserOrFactoryPreset(string presetId)
+    {
+      return FindPreset(LoadUser("userpresets.xml", "Presets"), presetId) ?? FindPreset(XElement.Load(DataFile("presets.xml")), presetId);
+    }
+
     /// Preset list (F7): factory presets first, then the user's.
     private string GetPresetInfo()
     {
@@ -127,7 +133,7 @@ namespace ScanFramework
     private string GetPresetAttributeValue(XElement request)
     {
       string presetId = Value(request, "PresetId");
-      XElement preset = FindPreset(LoadUser("userpresets.xml", "Presets"), presetId) ?? FindPreset(XElement.Load(DataFile("presets.xml")), presetId);
+      XElement preset = FindUserOrFactoryPreset(presetId);
       string value = preset == null ? null : (string)preset.Attribute(Value(request, "AttributeName"));
       return value == null ? "false" : value.ToLowerInvariant();
     }

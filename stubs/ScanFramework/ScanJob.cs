@@ -187,7 +187,7 @@ namespace ScanFramework
       config_ = null;
       Raise("MainPage", "ConnectionStatus.Connected", new XElement("processedsupported", (string)connected_.Attribute("processedsupported") ?? "true").ToString());
       string presetId = Value(request, "presetid");
-      XElement preset = FindPreset(LoadUser("userpresets.xml", "Presets"), presetId) ?? FindPreset(XElement.Load(DataFile("presets.xml")), presetId);
+      XElement preset = FindUserOrFactoryPreset(presetId);
       if (preset == null)
       {
         Raise("MainPage", "WorkFlowStatus.PresetError", "");
