@@ -1,10 +1,12 @@
 // Stand-in for Scan Center's native scan framework: presets (factory presets from the shipped presets
-// file, user presets and their desktop-shortcut marks in the user's local application data) and the
-// scan configuration (properties, dependency rules, late validation).
+// file, user presets in the user's local application data, and on Windows their desktop shortcuts) and
+// the scan configuration (properties, dependency rules, late validation).
 namespace ScanFramework
 {
   using System;
+  using System.IO;
   using System.Linq;
+  using System.Net;
   using System.Xml.Linq;
 
   public partial class Framework
@@ -77,12 +79,13 @@ namespace ScanFramework
       if (preset != null)
       {
         preset.Remove();
+        RemoveShortcut(preset);
         SaveUser("userpresets.xml", user);
       }
     }
 
     /// Saves "<presetxml><ID ...>..</ID></presetxml>:<extraData>..</extraData>" (F12) as a user preset;
-    /// a preset saved over another one replaces it. A desktop shortcut is marked for the selected scanner.
+    /// a preset saved over another one replaces it, and so does its desktop shortcut, made for the selected scanner.
     private void SavePreset(string payload)
     {
       int split = payload.IndexOf(":<extraData>", StringComparison.Ordinal);
@@ -100,16 +103,19 @@ namespace ScanFramework
         if (old != null)
         {
           old.Remove();
+          RemoveShortcut(old);
         }
       }
       XElement same = FindPreset(user, preset.Name.LocalName);
       if (same != null)
       {
         same.Remove();
+        RemoveShortcut(same);
       }
       if (HasShortcut(preset) && selected_ != null)
       {
         preset.SetAttributeValue("device", Value(selected_, "name"));
+        WriteShortcut(preset);
       }
       user.Add(preset);
       SaveUser("userpresets.xml", user);
@@ -125,8 +131,46 @@ namespace ScanFramework
 
     private bool IsDesktopShortcutExists(string presetName)
     {
+      if (OperatingSystem.IsWindows())
+      {
+        return File.Exists(ShortcutFile((presetName ?? "").Trim()));
+      }
       return LoadUser("userpresets.xml", "Presets").Elements().Any(p => HasShortcut(p)
         && ((string)p.Attribute("name")).Equals((presetName ?? "").Trim(), StringComparison.InvariantCultureIgnoreCase));
+    }
+
+    /// The desktop shortcut of a preset: "<preset name>.lnk" on the user's desktop.
+    private static string ShortcutFile(string presetName)
+    {
+      return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), presetName + ".lnk");
+    }
+
+    /// On Windows, a shell link that starts the running program for a silent scan with the preset on the
+    /// selected scanner: /f "<device name>" [/ip <address> for a network scanner] /preset <id>.
+    private void WriteShortcut(XElement preset)
+    {
+      if (!OperatingSystem.IsWindows())
+      {
+        return;
+      }
+      string ip = Value(selected_, "ip");
+      IPAddress address;
+      dynamic shell = Activator.CreateInstance(Type.GetTypeFromProgID("WScript.Shell"));
+      dynamic link = shell.CreateShortcut(ShortcutFile((string)preset.Attribute("name")));
+      link.TargetPath = Environment.ProcessPath;
+      link.WorkingDirectory = Path.GetDirectoryName(Environment.ProcessPath);
+      link.Arguments = string.Format("/f \"{0}\"{1} /preset {2}", Value(selected_, "name"),
+        IPAddress.TryParse(ip, out address) ? " /ip " + ip : "", preset.Name.LocalName);
+      link.Save();
+    }
+
+    /// On Windows, deletes the desktop shortcut of a preset that has one.
+    private static void RemoveShortcut(XElement preset)
+    {
+      if (OperatingSystem.IsWindows() && HasShortcut(preset))
+      {
+        File.Delete(ShortcutFile((string)preset.Attribute("name")));
+      }
     }
 
     /// Attribute of a user preset (a factory preset when no user preset has the id): "true"/"false".
@@ -152,17 +196,23 @@ namespace ScanFramework
     {
       if (config_ == null)
       {
-        config_ = ScanConfig().Element("ScanConfigData");
-        if (connected_ != null && (bool?)connected_.Attribute("adf") != true)
-        {
-          config_.Descendants("item").Where(i => (string)i.Attribute("id") == "DOCSOURCE_ADF").Remove();
-        }
+        config_ = WithoutMissingFeeder(ScanConfig().Element("ScanConfigData"));
         foreach (XElement property in config_.Elements("Property"))
         {
           dependees_[(string)property.Attribute("name")] = (string)property.Attribute("select");
         }
       }
       return config_;
+    }
+
+    /// The properties or rules without the feeder when the connected scanner has none.
+    private XElement WithoutMissingFeeder(XElement data)
+    {
+      if (connected_ != null && (bool?)connected_.Attribute("adf") != true)
+      {
+        data.Descendants("item").Where(i => (string)i.Attribute("id") == "DOCSOURCE_ADF").Remove();
+      }
+      return data;
     }
 
     private string ConfigValue(string name)
@@ -227,6 +277,7 @@ namespace ScanFramework
     }
 
     /// Actions (F5) that follow from '<Property name= "x" select="v" />'; the value is remembered.
+    /// The feeder is offered only on a scanner that has one.
     private string GetDependantActions(string payload)
     {
       XElement request = XElement.Parse(payload);
@@ -242,7 +293,7 @@ namespace ScanFramework
           actions.Add(dependee.Elements());
         }
       }
-      return actions.ToString(SaveOptions.DisableFormatting);
+      return WithoutMissingFeeder(actions).ToString(SaveOptions.DisableFormatting);
     }
 
     /// Late validation (F6) of "<propname>x</propname><propvalue>v</propvalue>" against the current values.

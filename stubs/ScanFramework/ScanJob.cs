@@ -74,6 +74,17 @@ namespace ScanFramework
       }
       bool feeder = ConfigValue("docsource").Equals("DOCSOURCE_ADF");
       int count = feeder ? Convert.ToInt32((string)connected_.Attribute("adfpages")) * (ConfigValue("duplex").Equals("DUPLEX_ON") ? 2 : 1) : 1;
+      if (count == 0)
+      {
+        // no page, e.g. the feeder asked of a scanner without one
+        Raise(target, "ScanStatus.Failed", "");
+        if (inWorkflow_)
+        {
+          inWorkflow_ = false;
+          Raise(target, "WorkFlowStatus.Failed", "");
+        }
+        return;
+      }
       if (review)
       {
         int at = (Value(request, "isinsert").Equals("1") && current_ >= 0) ? current_ : review_.Count;
