@@ -79,9 +79,7 @@ namespace Calterel.Gui.Controls
             get { return (IsChecked == true) ? onId_ : offId_; }
             set
             {
-                populating_ = true;
                 IsChecked = value.Equals(onId_, StringComparison.InvariantCultureIgnoreCase) || value.Equals("1");
-                populating_ = false;
             }
         }
 
@@ -146,7 +144,9 @@ namespace Calterel.Gui.Controls
             List<XElement> items = XDocument.Parse(xmlData).Root.Elements().ToList();
             offId_ = items.Count == 2 ? (string)items[0].Attribute("id") : "false";
             onId_ = items.Count == 2 ? (string)items[1].Attribute("id") : "true";
+            populating_ = true;
             CurrentPropertyValue = xmlData;
+            populating_ = false;
             IsInternalEvent = false;
             IsValidPropertyData = true;
             return true;

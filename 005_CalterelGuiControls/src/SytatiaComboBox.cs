@@ -27,6 +27,7 @@ namespace Calterel.Gui.Controls
         private bool isInternalEvent_;
         private bool populating_;
         private bool isDirty_;
+        private List<object> disabledItems_ = new List<object>();   // items marked enabled="false"
 
         /// <summary>Click of the drop-down toggle (routed ButtonBase.Click bubbling from the template).</summary>
         public event RoutedEventHandler Click
@@ -46,6 +47,7 @@ namespace Calterel.Gui.Controls
             try
             {
                 this.Items.Clear();
+                disabledItems_.Clear();
                 foreach (XElement child in xmlDoc.Root.Descendants())
                 {
                     XAttribute idAttr = child.Attribute("id");
@@ -54,6 +56,8 @@ namespace Calterel.Gui.Controls
                     PropertyData item = new PropertyData();
                     item.Id = idAttr.Value;
                     item.Value = child.Value;
+                    if ("false".Equals((string)child.Attribute("enabled")))
+                        disabledItems_.Add(item);
                     this.Items.Add(item);
                     isValidPropertyData_ = true;
                     if (selectAttr != null && idAttr.Value.Equals(selectAttr.Value))
@@ -68,6 +72,13 @@ namespace Calterel.Gui.Controls
                 isInternalEvent_ = false;
             }
             return isValidPropertyData_;
+        }
+
+        /// <summary>An item marked enabled="false" is shown disabled and cannot be chosen.</summary>
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            ((UIElement)element).IsEnabled = !disabledItems_.Contains(item);
         }
 
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
@@ -170,9 +181,7 @@ namespace Calterel.Gui.Controls
                 XAttribute attrib = XDocument.Parse(value).Root.Attribute("select");
                 if (attrib != null)
                 {
-                    populating_ = true;
                     SelectById(attrib.Value);
-                    populating_ = false;
                 }
             }
         }

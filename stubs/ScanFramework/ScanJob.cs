@@ -29,6 +29,7 @@ namespace ScanFramework
     private List<Page> review_ = new List<Page>();    //!< Pages of the review job
     private int current_ = -1;                        //!< Current review page (index)
     private bool inWorkflow_ = false;                 //!< Scan started by ExecuteWorkFlow
+    private bool saveCancelled_ = false;              //!< The save-location dialog was cancelled
 
     private static readonly CultureInfo inv_ = CultureInfo.InvariantCulture;
 
@@ -227,7 +228,14 @@ namespace ScanFramework
       XElement request = Fragment(payload);
       switch (name)
       {
-        case "GetSaveSettings": return GetSaveSettings();
+        case "GetSaveSettings":
+          if (saveCancelled_)
+          {
+            // the answer to a cancelled save-location dialog: nothing to save with
+            saveCancelled_ = false;
+            return "";
+          }
+          return GetSaveSettings();
         case "SetSaveSettings": SetSaveSettings(payload); return "";
         case "AbortScan":
           if (job_ != null)
@@ -451,8 +459,15 @@ namespace ScanFramework
       return new XElement("showFileSave", "False").ToString() + new XElement("directory", folder) + new XElement("filename", "scan");
     }
 
+    /// Stores the save settings; "" (a cancelled save-location dialog) keeps them, and the next
+    /// GetSaveSettings answers "".
     private void SetSaveSettings(string payload)
     {
+      saveCancelled_ = (payload ?? "").Length == 0;
+      if (saveCancelled_)
+      {
+        return;
+      }
       XElement state = LoadUser("state.xml", "State");
       state.Elements("SaveSettings").Remove();
       state.Add(new XElement("SaveSettings", Fragment(payload).Nodes()));

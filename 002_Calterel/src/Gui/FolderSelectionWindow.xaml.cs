@@ -10,7 +10,8 @@ namespace Calterel.Gui
 {
     /// <summary>
     /// Save-location dialog: edits the folder and the show-before-saving choice of the
-    /// framework's save settings (MODULE_REVIEW.GetSaveSettings) and stores them back.
+    /// framework's save settings (MODULE_REVIEW.GetSaveSettings) and stores them back; a cancel
+    /// stores "", so that the next GetSaveSettings answers "".
     /// </summary>
     public partial class FolderSelectionWindow : UserControl, IPopupDialog
     {
@@ -107,6 +108,11 @@ namespace Calterel.Gui
 
         public bool TriggerCallback()
         {
+            if (dialogData_.Length == 0)
+            {
+                // cancelled: the framework answers the next GetSaveSettings with ""
+                controller_.Invoke("invokeFwApi", "MODULE_REVIEW.SetSaveSettings", "");
+            }
             mainContainer_.OnClosePopup(eventId_, dialogData_, "");
             return true;
         }

@@ -670,6 +670,7 @@ namespace Calterel.Gui
         public void ShowPopupDialog(string dialogName, bool show, string extraData, string windowname_)
         {
             this.ShowWindowEx();
+            Window replaced = commonPopupWindow_;   // a popup still open under this one (About from a popup's loop)
             IPopupDialog popDialog;
             if (popupMap_.TryGetValue(dialogName, out popDialog))
             {
@@ -726,6 +727,11 @@ namespace Calterel.Gui
                 popupMap_.Add(dialogName, popDev);
             }
             ShowCommonPopup(show);
+            if (show)
+            {
+                // closed: the popup under it is the current one again
+                commonPopupWindow_ = replaced;
+            }
         }
 
         public int ShowMessageBox(params object[] args)
