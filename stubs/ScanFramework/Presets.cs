@@ -131,12 +131,13 @@ namespace ScanFramework
 
     private bool IsDesktopShortcutExists(string presetName)
     {
+      string name = (presetName ?? "").Trim();
       if (OperatingSystem.IsWindows())
       {
-        return File.Exists(ShortcutFile((presetName ?? "").Trim()));
+        return File.Exists(ShortcutFile(name));
       }
       return LoadUser("userpresets.xml", "Presets").Elements().Any(p => HasShortcut(p)
-        && ((string)p.Attribute("name")).Equals((presetName ?? "").Trim(), StringComparison.InvariantCultureIgnoreCase));
+        && ((string)p.Attribute("name")).Equals(name, StringComparison.InvariantCultureIgnoreCase));
     }
 
     /// The desktop shortcut of a preset: "<preset name>.lnk" on the user's desktop.
