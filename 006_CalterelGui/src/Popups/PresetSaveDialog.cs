@@ -473,7 +473,7 @@ namespace Calterel.Gui.Popups
       {
         string presetxml = string.Format("<presetxml>{0}</presetxml>", generatePresetXml());
         // get new preset id
-        string newPresetId = generatePresetId(this.selected_preset_name.Text);
+        string newPresetId = generatePresetId(isNewPreset_ ? this.preset_name.Text : this.selected_preset_name.Text);
         string strData = string.Format("{0}:<extraData><isNewPreset>{1}</isNewPreset><oldPresetId>{2}</oldPresetId><preview>{3}</preview><NewPresetId>{4}</NewPresetId></extraData>",
                         presetxml, this.isNewPreset_, IconIdPath.EncodeForXml(oldPresetId_), this.isPreview_, newPresetId);
 
@@ -713,7 +713,7 @@ namespace Calterel.Gui.Popups
         object checkResult = null;
         string checkResultString;
 
-        checkResult = controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.IsDesktopShortcutExists", this.preset_name.Text });
+        checkResult = controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.IsDesktopShortcutExists", isNewPreset_ ? this.preset_name.Text : this.selected_preset_name.Text });
         checkResultString = checkResult as string;
 
         if (checkResultString.Equals("true", StringComparison.InvariantCultureIgnoreCase))
