@@ -416,6 +416,7 @@ namespace Calterel.Gui
                                 dataString += "<isappend>1</isappend>";
                             }
 
+                            isScanning = false;     // the offline scan has stopped
                             DoScan(dataString);
                         }
                         else if (mVal == 2)   // cancel
