@@ -754,7 +754,7 @@ namespace Calterel.Gui
                                     {
                                         maxCropImageWidth_ = Convert.ToDouble(val, System.Globalization.CultureInfo.InvariantCulture);
                                     }
-                                    catch (System.InvalidCastException)
+                                    catch (System.FormatException)
                                     {
                                         maxCropImageWidth_ = 0;
                                     }
@@ -765,7 +765,7 @@ namespace Calterel.Gui
                                     {
                                         maxCropImageHeight_ = Convert.ToDouble(val, System.Globalization.CultureInfo.InvariantCulture);
                                     }
-                                    catch (System.InvalidCastException)
+                                    catch (System.FormatException)
                                     {
                                         maxCropImageHeight_ = 0;
                                     }
