@@ -70,7 +70,7 @@ namespace Calterel.Gui
                 // Get Scan Preset Info
                 // if it is a review preset, do NOT start the review job immediately
                 // instead, collect the preset data needed to start png job, png get information, then start review job.
-                shorcutReviewMode_ = (attValue.Equals("true", StringComparison.InvariantCultureIgnoreCase) ? true : false);
+                shorcutReviewMode_ = ("true".Equals(attValue, StringComparison.InvariantCultureIgnoreCase) ? true : false);
             }
         }
 
