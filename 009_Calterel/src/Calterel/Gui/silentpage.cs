@@ -57,13 +57,13 @@ namespace Calterel.Gui
                 //
                 shortcutPresetId_ = guiController_.Invoke("getShortCutPreset") as String;
                 String selectedDstring = "<Device>";
-                selectedDstring += String.Format("<name>{0}</name><ip>{1}</ip>", deviceName_, deviceIp_);
+                selectedDstring += String.Format("<name>{0}</name><ip>{1}</ip>", IconIdPath.EncodeForXml(deviceName_), deviceIp_);
                 selectedDstring += "</Device>";
                 guiController_.Invoke("invokeFwApi", "MODULE_SCAN.SetSelectedDevice", selectedDstring);
                 
                 String presetInfo = "";
                 presetInfo += String.Format("<{0}>{1}</{0}>", "PresetType", "USER");
-                presetInfo += String.Format("<{0}>{1}</{0}>", "PresetId", shortcutPresetId_);
+                presetInfo += String.Format("<{0}>{1}</{0}>", "PresetId", IconIdPath.EncodeForXml(shortcutPresetId_));
                 presetInfo += String.Format("<{0}>{1}</{0}>", "AttributeName", "hasPreview");
                 String attValue = guiController_.Invoke("invokeFwApi", "MODULE_SCAN.GetPresetAttributeValue", presetInfo) as String;
                 
@@ -181,12 +181,12 @@ namespace Calterel.Gui
         {
             String data = "<workflow>";
             data += String.Format("<{0}>{1}</{0}>", "id", (shorcutReviewMode_) ? "WorkFlowPropertySet" : "WorkFlowScanWithProp");
-            data += String.Format("<{0}>{1}</{0}>", "devicename", deviceName_);
+            data += String.Format("<{0}>{1}</{0}>", "devicename", IconIdPath.EncodeForXml(deviceName_));
             if (deviceIp_.Length > 0)
             {
                 data += String.Format("<{0}>{1}</{0}>", "ipaddress", deviceIp_);
             }
-            data += String.Format("<{0}>{1}</{0}>", "presetid", shortcutPresetId_);
+            data += String.Format("<{0}>{1}</{0}>", "presetid", IconIdPath.EncodeForXml(shortcutPresetId_));
             data += String.Format("<{0}>{1}</{0}>", "isfactory", isPresetIsFactoryDefault_);
 
             data += "</workflow>";
