@@ -33,6 +33,12 @@ namespace RedBudWPF.Tests
                          ((WarningNode)device.GetElement("Warnings").GetElement("CyanLow1")).GetActionXml());
             Assert.Equal("<Action><INFO><TYPE>WARNING</TYPE><ID>DoorOpen</ID><DESC>Front door is open.</DESC></INFO></Action>",
                          ((WarningNode)device.GetElement("Warnings").GetElement("DoorOpen2")).GetActionXml());
+
+            IRBDataElement warnings = new RBDataParser().ParseData(
+                "<DeviceInformation><DeviceStatus><Warnings><Warning id=\"TrayLow\" type=\"2\">Trays 1 &amp; 2 hold &lt;10 sheets.</Warning>"
+                + "</Warnings></DeviceStatus></DeviceInformation>").GetElement("DeviceStatus").GetElement("Warnings");
+            Assert.Equal("<Action><INFO><TYPE>WARNING</TYPE><ID>TrayLow</ID><DESC>Trays 1 &amp; 2 hold &lt;10 sheets.</DESC></INFO></Action>",
+                         ((WarningNode)warnings.GetElement("TrayLow1")).GetActionXml());
         }
 
         [Fact]

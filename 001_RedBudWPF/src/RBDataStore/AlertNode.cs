@@ -115,8 +115,8 @@ namespace RedBudWPF.RBDataStore
             String actionXml = "<Action>" +
                                  "<INFO>" +
                                  "<TYPE>" + m_type + "</TYPE>" +
-                                 "<ID>" + m_sID + "</ID>" +
-                                 "<DESC>" + m_sDesc + "</DESC>" +
+                                 "<ID>" + System.Security.SecurityElement.Escape(m_sID) + "</ID>" +
+                                 "<DESC>" + System.Security.SecurityElement.Escape(m_sDesc) + "</DESC>" +
                                  "</INFO>" +
                                  "</Action>";
             return actionXml;

@@ -73,18 +73,18 @@ namespace RedBudWPF.RBDataStore
 
         public string GetActionXML()
         {
-            string ActionXML = "<Action><INFO><TYPE>" + GetActionName() + "</TYPE>";
-            ActionXML = ActionXML + "<ID>" + GetActionID() + "</ID><DESC>";
+            string ActionXML = "<Action><INFO><TYPE>" + System.Security.SecurityElement.Escape(GetActionName()) + "</TYPE>";
+            ActionXML = ActionXML + "<ID>" + System.Security.SecurityElement.Escape(GetActionID()) + "</ID><DESC>";
             if (GetDescription() != null)
             {
-                ActionXML += GetDescription();
+                ActionXML += System.Security.SecurityElement.Escape(GetDescription());
             }
             ActionXML += "</DESC>";
 
-            ActionXML = ActionXML + "<ActionParam>" + GetActionParam() + "</ActionParam>";
+            ActionXML = ActionXML + "<ActionParam>" + System.Security.SecurityElement.Escape(GetActionParam()) + "</ActionParam>";
             if (GetAdditionalParam() != "")
             {
-                ActionXML = ActionXML + "<AdditionalParams>" + GetAdditionalParam() + "</AdditionalParams>";
+                ActionXML = ActionXML + "<AdditionalParams>" + System.Security.SecurityElement.Escape(GetAdditionalParam()) + "</AdditionalParams>";
             }
 
             ActionXML = ActionXML + "</INFO></Action>";

@@ -35,11 +35,11 @@ namespace RedBudWPF.Utility
 
         public static string GetActionString(string actionString, string sUniqueID, string sPrintObjectName, string sModelName, string sHWName, string sDialogTitle, Int32 pType)
         {
-            string infoBufferXML = RBGenericUtil.WrapStringXML(sUniqueID, "uniqueId");
-            infoBufferXML += RBGenericUtil.WrapStringXML((sPrintObjectName), "PRINTOBJECTNAME");
-            infoBufferXML += RBGenericUtil.WrapStringXML(sModelName, "ModelName");
-            infoBufferXML += RBGenericUtil.WrapStringXML((sHWName), "HardwareName");
-            infoBufferXML += RBGenericUtil.WrapStringXML(sDialogTitle, "DisplayName");
+            string infoBufferXML = RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(sUniqueID), "uniqueId");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(sPrintObjectName), "PRINTOBJECTNAME");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(sModelName), "ModelName");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(sHWName), "HardwareName");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(sDialogTitle), "DisplayName");
             infoBufferXML += RBGenericUtil.WrapStringXML(Convert.ToString(pType), "ParentTypeID");
             infoBufferXML = RBGenericUtil.WrapStringXML(infoBufferXML, "DeviceInformation");
             infoBufferXML += actionString;
@@ -51,11 +51,11 @@ namespace RedBudWPF.Utility
         public static string GetActionString(string actionString, Int32 pType, RedbudWindow wnd)
         {
 
-            string infoBufferXML = RBGenericUtil.WrapStringXML(wnd.GetUniqueID(), "uniqueId");
-            infoBufferXML += RBGenericUtil.WrapStringXML((wnd.GetPrintObjectName()), "PRINTOBJECTNAME");
-            infoBufferXML += RBGenericUtil.WrapStringXML(wnd.GetModelName(), "ModelName");
-            infoBufferXML += RBGenericUtil.WrapStringXML((wnd.GetHWName()), "HardwareName");
-            infoBufferXML += RBGenericUtil.WrapStringXML(wnd.GetDialogTitle(), "DisplayName");
+            string infoBufferXML = RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(wnd.GetUniqueID()), "uniqueId");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(wnd.GetPrintObjectName()), "PRINTOBJECTNAME");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(wnd.GetModelName()), "ModelName");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(wnd.GetHWName()), "HardwareName");
+            infoBufferXML += RBGenericUtil.WrapStringXML(System.Security.SecurityElement.Escape(wnd.GetDialogTitle()), "DisplayName");
             infoBufferXML += RBGenericUtil.WrapStringXML(Convert.ToString(pType), "ParentTypeID");
             infoBufferXML = RBGenericUtil.WrapStringXML(infoBufferXML, "DeviceInformation");
             infoBufferXML += actionString;
