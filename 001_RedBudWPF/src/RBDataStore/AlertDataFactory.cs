@@ -36,7 +36,13 @@ namespace RedBudWPF.RBDataStore
                         node.SetInkList(GetAttribute(alertNode, "value"));
 
                         ++iNodeIndex;
-                        alertList.Add(sID + iNodeIndex, node);
+                        String sKey = sID + iNodeIndex;
+                        while (alertList.ContainsKey(sKey))
+                        {
+                            // id + index can repeat an earlier key ("1" + 11, "11" + 1): keep this alert too
+                            sKey += "_";
+                        }
+                        alertList.Add(sKey, node);
                     }
 
                     alertStatusNode = new AlertRootNode(dataNode.Name, "", alertList);

@@ -24,6 +24,10 @@ namespace RedBudWPF.RBDataStore
                     {
                         foreach (XmlNode child in children)
                         {
+                            if (child.NodeType != XmlNodeType.Element)
+                            {
+                                continue;
+                            }
                             string id = "", visibility = "", sActionType = "";
                             string sActionName = "", sActionParam = "";
                             string sparam = "", sdesc = "";

@@ -83,7 +83,13 @@ namespace RedBudWPF.RBDataStore
                             node.SetInkList(sInkList);
                             
                             ++iNodeIndex;                            
-                            alertList.Add(sID + iNodeIndex, node);
+                            String sKey = sID + iNodeIndex;
+                            while (alertList.ContainsKey(sKey))
+                            {
+                                // id + index can repeat an earlier key ("1" + 11, "11" + 1): keep this warning too
+                                sKey += "_";
+                            }
+                            alertList.Add(sKey, node);
                         }
                     }
 
