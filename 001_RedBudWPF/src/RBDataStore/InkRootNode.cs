@@ -23,7 +23,7 @@ namespace RedBudWPF.RBDataStore
                 }
 
             }
-            return RedBudAPIConstants.SUCCESS;
+            return ret;
         }
     }
 }

@@ -234,13 +234,18 @@ namespace RedBudWPF.RBVisitors
         public int ProcessDrawing (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = (m_share.TabDict.Count > 0) ? 0 : -1;
 
             foreach (KeyValuePair<nodeType, RBUIWriter.RBUIControlProperties.RBUITabItemProp> kvp in m_share.TabDict)
             {
                 RBUIWriter.RBUIControlProperties.RBUITabItemProp
                     tabItem = kvp.Value;
-                iStatus = m_uiWriter.Draw(m_parentEl, tabItem);
+                int
+                    iDrawStatus = m_uiWriter.Draw(m_parentEl, tabItem);
+                if (iStatus == 0)
+                {
+                    iStatus = iDrawStatus;    // keep the first tab's failure, still draw the rest
+                }
             }
             return iStatus;
         }

@@ -34,7 +34,7 @@ namespace RedBudWPF.RedBudUI.UICommands
                                     statusWnd.StopTimer(true);
                                 }
                                 cmdInfo.SetRedudWindow(statusWnd);
-                                if (setNode.GetDisposeWndFlag() == false)
+                                if (setNode == null || setNode.GetDisposeWndFlag() == false)
                                 {
                                     cmdInfo.SetCommandType(UICommandID.UIUpdateWindowCommand);
                                 }
