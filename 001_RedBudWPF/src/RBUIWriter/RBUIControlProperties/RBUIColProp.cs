@@ -45,12 +45,16 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                 if (noOFChild > 0 && 0 == errcode)
                 {
                     for (int n = 0; n < noOFChild; n++)
-                        errcode = getChildElementAt(n).getElementTree(writer, parent);
+                    {
+                        int childErr = getChildElementAt(n).getElementTree(writer, parent);
+                        if (errcode == 0) errcode = childErr;
+                    }
                 }
             }
             catch (Exception ex)
             {
                 var msg = ex.Message;
+                errcode = -1;
             }
 
             return errcode;

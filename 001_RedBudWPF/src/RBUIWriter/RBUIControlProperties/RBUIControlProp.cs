@@ -246,17 +246,20 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     int nTblItems = this.getNoOfChildren();
                     for (int index = 0; index < nTblItems; index++)
                     {
-                        hr = this.getChildElementAt(index).getElementTree(writer, this);
+                        int hrChild = this.getChildElementAt(index).getElementTree(writer, this);
+                        if (hr == 0) hr = hrChild;
                     }
                     if (parent != null)
                     {
-                        hr = parent.BindWithChild(getWPFElement());
+                        int hrBind = parent.BindWithChild(getWPFElement());
+                        if (hr == 0) hr = hrBind;
                     }
                 }
             }
             catch (System.Exception e)
             {
                 string s = e.Message;
+                hr = -1;
             }
             return hr;
         }
@@ -286,7 +289,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     Thickness marginthick = new Thickness(margin.left, margin.top, margin.right, margin.bottom);
                     m_WPFelement.Margin = marginthick;
                 }
-                m_WPFelement.Orientation = (Orientation)Orientation;
+                m_WPFelement.Orientation = (Orientation == RBStackPanelOrientation.Vertical) ? System.Windows.Controls.Orientation.Vertical : System.Windows.Controls.Orientation.Horizontal;
                 m_WPFelement.HorizontalAlignment = HorizontalAlignment.Left;
                 m_WPFelement.VerticalAlignment = VerticalAlignment.Top;
             }

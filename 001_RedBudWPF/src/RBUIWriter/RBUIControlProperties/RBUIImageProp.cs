@@ -75,6 +75,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
             catch (Exception e)
             {
                 e.Message.ToString();
+                iRC = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
 
             return iRC;

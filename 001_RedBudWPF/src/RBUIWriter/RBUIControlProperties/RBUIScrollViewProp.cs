@@ -100,6 +100,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
             {
                 string
                     msg = ex.Message;
+                iStatus = -1;
             }
             return (iStatus);
 

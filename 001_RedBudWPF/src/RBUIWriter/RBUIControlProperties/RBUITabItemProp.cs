@@ -67,13 +67,15 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                     if (null != parent)
                     {
-                        nRetVal = parent.BindWithChild(m_WPFelement);
+                        int nBindVal = parent.BindWithChild(m_WPFelement);
+                        if (nRetVal == 0) nRetVal = nBindVal;
                     }
                 }
             }
             catch (Exception e)
             {
                 String s = e.Message;
+                nRetVal = -1;
             }
             return nRetVal;
         }

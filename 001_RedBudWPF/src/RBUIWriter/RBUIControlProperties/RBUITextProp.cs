@@ -109,7 +109,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
             
             try
             {
-                if ((m_WPFelement == null) || (m_WPFelemHyperLinkButton == null))
+                if ((m_WPFelement == null) && (m_WPFelemHyperLinkButton == null))
                 {
                     if (getHyperLinkState () == false)
                     {
@@ -153,6 +153,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
             {
                 string
                     msg = ex.Message;
+                iStatus = -1;
             }
             return (iStatus);
         }
@@ -213,7 +214,8 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     m_WPFelement.Focusable = true;
                
                 if ((m_textTrim == TextTrimming.None) &&
-                    (m_WPFelement.TextWrapping == TextWrapping.NoWrap))
+                    (m_WPFelement.TextWrapping == TextWrapping.NoWrap) &&
+                    (parent is RBUITableProp))
                 {
                     int                         
                         colIndex = ((RBUITableProp)parent).getCurrentColumnIndex();
