@@ -113,6 +113,11 @@ namespace RedBudWPF.RedBudUI
                         catch (Exception exp)
                         {
                             exp.Message.Remove(0);
+                            //Release the waiting thread when a create command failed before it was released.
+                            if (rbWindow == null)
+                            {
+                                createCommandEvent.Set();
+                            }
                         }
                     });
 
