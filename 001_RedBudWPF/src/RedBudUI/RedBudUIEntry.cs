@@ -147,8 +147,8 @@ namespace RedBudWPF.RedBudUI
                     outputTimeString = outputTimeString.TrimEnd(new Char[] { '|' });
 
 
-                    //convert the time value from String to Int
-                    iTimeOut = Convert.ToInt32(outputTimeString);
+                    //convert the time value from String to Int (no pause when it is not a number)
+                    Int32.TryParse(outputTimeString, out iTimeOut);
 
                 }
 
@@ -173,7 +173,16 @@ namespace RedBudWPF.RedBudUI
                             {
                                 XmlDocument doc = new XmlDocument();
                                 doc.XmlResolver = null;
-                                doc.Load(fileName);
+                                try
+                                {
+                                    doc.Load(fileName);
+                                }
+                                catch (Exception e)
+                                {
+                                    // A missing or malformed file is skipped; the remaining files still go through.
+                                    e.Message.ToString();
+                                    continue;
+                                }
 
                                 String sFileData = doc.InnerXml;
 
