@@ -303,9 +303,15 @@ namespace RedBudWPF
                         case RBStatusSysMenuConst.SystemIdSettingsMenu:
                             // Open the settings dialog
                             string settingStr = "";
-                            SupplyStatus supplyStatus = (SupplyStatus)m_datastore.GetElement(DataElementName.SupplyStatusRootTagName);
-                            ButtonRootNode buttonRoot = (ButtonRootNode)supplyStatus.GetElement(DataElementName.SupplySettingsTagName);
-                            ButtonNode viewSettings = (ButtonNode)buttonRoot.GetElement("ViewSettings");
+                            SupplyStatus supplyStatus = (SupplyStatus)m_datastore?.GetElement(DataElementName.SupplyStatusRootTagName);
+                            ButtonRootNode buttonRoot = (ButtonRootNode)supplyStatus?.GetElement(DataElementName.SupplySettingsTagName);
+                            ButtonNode viewSettings = (ButtonNode)buttonRoot?.GetElement("ViewSettings");
+                            if (viewSettings == null)
+                            {
+                                // No settings action to ask the framework for.
+                                handled = true;
+                                break;
+                            }
                             settingStr = viewSettings.GetActionXML();
 
                             nodeType eAction = nodeType.kStatusRootNode;

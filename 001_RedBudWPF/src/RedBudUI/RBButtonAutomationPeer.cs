@@ -22,7 +22,7 @@ namespace RedBudWPF.RedBudUI
         protected override string GetNameCore()
         {
             RBButton rbButton = (RBButton) this.Owner;
-            string name = rbButton.Content.ToString();
+            string name = Convert.ToString(rbButton.Content);
             // Remove accessor _;
             name = name.Replace("_", "");
 

@@ -77,7 +77,7 @@ namespace RedBudWPF.RedBudUI
                 int index = -1;
                 string id = "-1";
                 string lang = "-1";
-                if (m_okPressed)
+                if (m_okPressed && devSuppLangnode != null)
                 {
                     index = suppLanguageList.SelectedIndex;
                     // Update id and lang based on index
