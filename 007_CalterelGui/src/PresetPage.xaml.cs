@@ -100,7 +100,7 @@ namespace Calterel.Gui {
 				}
 				if(devName.Length > 0 && devIP.Length > 0) {
 					DeviceInfo_ = "<Device>";
-					DeviceInfo_ += string.Format("<name>{0}</name><ip>{1}</ip>",devName,devIP);
+					DeviceInfo_ += string.Format("<name>{0}</name><ip>{1}</ip>",IconIdPath.EncodeForXml(devName),IconIdPath.EncodeForXml(devIP));
 					DeviceInfo_ += "</Device>";
 				}
                 
@@ -239,7 +239,7 @@ namespace Calterel.Gui {
 				string newDeviceInfo = ""; 
 				if(arr.Length == 2 && arr[0].Length > 0 && arr[1].Length > 0) {
 					newDeviceInfo += "<Device>";
-					newDeviceInfo += string.Format("<name>{0}</name><ip>{1}</ip>",arr[0].Trim(),arr[1].Trim());
+					newDeviceInfo += string.Format("<name>{0}</name><ip>{1}</ip>",IconIdPath.EncodeForXml(arr[0].Trim()),IconIdPath.EncodeForXml(arr[1].Trim()));
 					newDeviceInfo += "</Device>";
 				} else {
 					newDeviceInfo += e.EventData;
@@ -494,7 +494,7 @@ namespace Calterel.Gui {
 				{
 					if(pitem.isFactory_ == false)
 					{
-						if(customCount <= 10)
+						if(customCount < 10)
 						{
 							if(!isCustomStackCreated)
 							{
