@@ -222,9 +222,10 @@ namespace Calterel.Gui
         {
             if (selectedPos_ > -1 && selectedPos_ < itemList_.Count)
             {
+                string removedId = itemList_[selectedPos_].id_;
                 itemList_.RemoveAt(selectedPos_);
                 listScroller_.LayoutControls();
-                return selectedId_;
+                return removedId;
             }
 
             return "";
@@ -252,7 +253,7 @@ namespace Calterel.Gui
             itemList_.Add(temp);
 
             listScroller_.LayoutControls();
-            return false;
+            return true;
         }
 
         /// <summary>
@@ -265,18 +266,21 @@ namespace Calterel.Gui
             bool retVal = false;
             string extraData = "";
             string presetData = presetXml;
-            string[] presetArray = presetData.Split(':');
-            if (presetArray.Length > 1)
+            // The extra data follows the last ':', values in the preset xml may hold one.
+            int separator = presetData.LastIndexOf(':');
+            if (separator > -1)
             {
-                extraData = presetArray[1];
+                extraData = presetData.Substring(separator + 1);
+                presetData = presetData.Substring(0, separator);
             }
-            ParseAndCreatePresetList(presetArray[0], extraData);
+            addedPresetIndex_ = -1;
+            ParseAndCreatePresetList(presetData, extraData);
 
             if (addedPresetIndex_ != -1)
             {
                 listScroller_.LayoutControls();
 
-                onItemClick(addedPresetIndex_, itemList_[addedPresetIndex_ - 1].id_);
+                onItemClick(addedPresetIndex_, itemList_[addedPresetIndex_].id_);
                 listScroller_.ScrollToSelecetPage(addedPresetIndex_);
             }
 
