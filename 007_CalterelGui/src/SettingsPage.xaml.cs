@@ -775,13 +775,14 @@ namespace Calterel.Gui
         {
             //Save resets to the device
             String deviceData = presetXml;
-            String[] resData = deviceData.Split(new char[] {':'});
+            // The extra data follows the last ':', values in the preset xml may hold one.
+            int separator = deviceData.LastIndexOf(':');
             String extraData = "";
-            if(resData.Length > 1)
+            if(separator > -1)
             {
-                extraData = resData[1];
+                extraData = deviceData.Substring(separator + 1);
             }
-            String deviceXmlData = resData[0];
+            String deviceXmlData = separator > -1 ? deviceData.Substring(0, separator) : deviceData;
 
             Boolean bIsNew = false;
             String oldPresetId = "";
