@@ -837,6 +837,11 @@ namespace Calterel.Gui.Controller
       string strReq = "";
       Type type = GetType();
       PropertyInfo property_info = type.GetProperty(property);
+      if (property_info == null)
+      {
+        // neither a control of this screen nor a property of this class: nothing to update
+        return false;
+      }
       {
         StringBuilder sb = new StringBuilder();
 
