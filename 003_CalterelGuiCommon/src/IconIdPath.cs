@@ -47,7 +47,7 @@ namespace Calterel.Gui.Common
             XDocument doc = XDocument.Load(new StringReader(presetIcons));
             if (doc != null && doc.Root != null)
             {
-                XElement child = doc.Root.FirstNode as XElement;
+                XElement child = doc.Root.Elements().FirstOrDefault();
 
                 while (child != null)
                 {
@@ -65,7 +65,7 @@ namespace Calterel.Gui.Common
                         iconPathMap_[id] = iconItem;
                     }
 
-                    child = child.NextNode as XElement;
+                    child = child.ElementsAfterSelf().FirstOrDefault();
                 }
             }
         }

@@ -2,6 +2,7 @@ namespace Calterel.Gui.Controller
 {
   using System;
   using System.Collections.Generic;
+  using System.Linq;
   using System.Xml.Linq;
   using System.IO;
   using System.Windows;
@@ -253,7 +254,7 @@ namespace Calterel.Gui.Controller
           if (rootElement != null)
           {
             scanConfigRootNodeName_ = rootElement.Name.ToString();
-            for (XElement childNode = rootElement.FirstNode as XElement; childNode != null; childNode = childNode.NextNode as XElement)
+            for (XElement childNode = rootElement.Elements().FirstOrDefault(); childNode != null; childNode = childNode.ElementsAfterSelf().FirstOrDefault())
             {
               retValue = true;
 

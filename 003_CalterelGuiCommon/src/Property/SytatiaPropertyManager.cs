@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Windows;
@@ -305,7 +306,7 @@ namespace Calterel.Gui.Common.Property
                     if (root != null)
                     {
                         scanConfigRootNodeName_ = root.Name.ToString();
-                        XElement child = root.FirstNode as XElement;
+                        XElement child = root.Elements().FirstOrDefault();
                         while (child != null)
                         {
                             result = true;
@@ -328,7 +329,7 @@ namespace Calterel.Gui.Common.Property
                                 {
                                 }
                             }
-                            child = child.NextNode as XElement;
+                            child = child.ElementsAfterSelf().FirstOrDefault();
                         }
                     }
                 }
