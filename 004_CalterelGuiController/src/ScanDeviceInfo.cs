@@ -220,7 +220,8 @@ namespace Calterel.Gui.Controller
 
       bool retVal = IPAddress.TryParse(Ipv4Address, out validateIpAddress);
 
-      if (!retVal)
+      // The parser also reads "1", "1.2" or "1.2.3" as an address: only a dotted quad is taken
+      if (!retVal || Ipv4Address.Split('.').Length != 4)
       {
         return false;
       }
@@ -246,7 +247,7 @@ namespace Calterel.Gui.Controller
      */
     public string GetDeviceInfo()
     {
-      string providedInfo = "<devicename>" + FriendlyName + "</devicename>";
+      string providedInfo = "<devicename>" + System.Security.SecurityElement.Escape(FriendlyName) + "</devicename>";
       if (IsNetworkConnected)
       {
         providedInfo += "<ipaddress>" + IpV4 + "</ipaddress>";
