@@ -13,7 +13,7 @@ namespace Calterel.Gui.Common
            {
                return;
            }
-           String explorerCmd = "/select, "+ filePath  ;
+           String explorerCmd = "/select,\"" + filePath + "\"";
            Process.Start("explorer.exe", explorerCmd);
        }
 

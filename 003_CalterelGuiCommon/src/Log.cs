@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Diagnostics;
+using System.Globalization;
 using System.Security.Principal;
 
 namespace Calterel.Gui.Common
@@ -244,11 +245,9 @@ namespace Calterel.Gui.Common
                 {
                     using (StreamWriter writer = new StreamWriter(isfs))
                     {
-                        // append time to string
-                        String indiaTime = DateTime.Now.ToString();
-                        String ms = DateTime.Now.Millisecond.ToString();
-                        int insertLoc = indiaTime.Length - 3;
-                        indiaTime = indiaTime.Insert(insertLoc, string.Format(".{0}", ms));
+                        // append time to string, the milliseconds after the seconds
+                        DateTimeFormatInfo format = CultureInfo.CurrentCulture.DateTimeFormat;
+                        String indiaTime = DateTime.Now.ToString(format.ShortDatePattern + " " + format.LongTimePattern.Replace("ss", "ss.fff"));
                         writer.WriteLine("[{0}]\t{1}", indiaTime, message);
 
                         // close the stream
