@@ -93,7 +93,10 @@ namespace Calterel.Gui.Controls
                 {
                     textAlignment_ = value;
 
-                    AddImageButtonContent();
+                    if (buttonType_ == SytatiaButtonType.ImageText || buttonType_ == SytatiaButtonType.ImageOnly)
+                    {
+                        AddImageButtonContent();
+                    }
                     AdjustImageButtonContent();
 
                     SetImageContent();
@@ -239,7 +242,7 @@ namespace Calterel.Gui.Controls
             }
             else
             {
-                if (textAlignment_ == SytatiaButtonTextAlignment.Left)
+                if (textAlignment_ == SytatiaButtonTextAlignment.Left || stackPanel_ == null)
                 {
                     stackPanel_ = new StackPanel();
                     stackPanel_.HorizontalAlignment = HorizontalAlignment.Center;
@@ -254,7 +257,7 @@ namespace Calterel.Gui.Controls
                     stackPanel_.Children.Add(buttonImage_);
                     stackPanel_.Children.Add(buttonLabel_);
                 }
-                else if (textAlignment_ == SytatiaButtonTextAlignment.Right)
+                if (textAlignment_ == SytatiaButtonTextAlignment.Right)
                 {
                     stackPanel_.Children.Clear();
                     buttonImage_.Margin = new Thickness(4, 0, 0, 0);
@@ -285,7 +288,7 @@ namespace Calterel.Gui.Controls
                 buttonImage_.Height = stackPanel_.Height - 6;
                 buttonImage_.Width = buttonImage_.Height;
                 buttonLabel_.Height = this.Height;
-                buttonLabel_.FontSize = 11;
+                buttonLabel_.FontSize = (smallTextLanguages_.IndexOf(SytatiaPropertyManager.Instance.LangCode) >= 0) ? 9.0 : 11;
             }
             else if (buttonType_ == SytatiaButtonType.ImageOnly)
             {
