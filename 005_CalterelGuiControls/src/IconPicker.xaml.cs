@@ -76,6 +76,7 @@ namespace Calterel.Gui.Controls
                 if (imagePath.Length > 0)
                 {
                     sytatiaImageSelection.ButtonImage = imagePath;
+                    this.iconViewer.CurrentSelectedImage = imagePath;
                 }
             }
 
