@@ -129,6 +129,7 @@ namespace Calterel.Gui.Controls
 
         private void lv1_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
+            selectedItem = lv1.SelectedItem as PropertyData;
             if (selectionChanged != null)
             {
                 selectionChanged(sender, e);
@@ -146,7 +147,7 @@ namespace Calterel.Gui.Controls
         {
 
 
-            if (item.Length > 1)
+            if (item.Length > 0)
             {
                 for (int index = 0; index < lv1.Items.Count; ++index)
                 {
