@@ -55,10 +55,15 @@ namespace Calterel.Gui.Controls {
                         int index = this.Items.IndexOf(listview_);
                         this.IsDropDownOpen = true;
                         var item = this.ItemContainerGenerator.ContainerFromIndex(index) as ComboBoxItem;
-                        item.SetResourceReference(ComboBoxItem.StyleProperty, "ComboBoxListItem");
-                        item.SetValue(AutomationProperties.AutomationIdProperty, "listToggleItem");
-                        item.SetValue(AutomationProperties.NameProperty, " ");
-                        item.IsKeyboardFocusedChanged += item_IsKeyboardFocusedChanged;
+                        if (item != null) {
+                            item.SetResourceReference(ComboBoxItem.StyleProperty, "ComboBoxListItem");
+                            item.SetValue(AutomationProperties.AutomationIdProperty, "listToggleItem");
+                            item.SetValue(AutomationProperties.NameProperty, " ");
+                            item.IsKeyboardFocusedChanged += item_IsKeyboardFocusedChanged;
+                        } else {
+                            // container not generated yet (drop-down not shown): set it up when the list view first loads in it
+                            listview_.Loaded += listview_LoadedInDropDown;
+                        }
                         this.IsDropDownOpen = false;
                     }
                         // this item is a simple comboxbox item
@@ -79,6 +84,18 @@ namespace Calterel.Gui.Controls {
             }
 
             return isValidPropertyData_;
+        }
+
+        private void listview_LoadedInDropDown(object sender, RoutedEventArgs e) {
+            ToggleListView listview = sender as ToggleListView;
+            var item = this.ItemContainerGenerator.ContainerFromItem(listview) as ComboBoxItem;
+            if (item != null) {
+                listview.Loaded -= listview_LoadedInDropDown;
+                item.SetResourceReference(ComboBoxItem.StyleProperty, "ComboBoxListItem");
+                item.SetValue(AutomationProperties.AutomationIdProperty, "listToggleItem");
+                item.SetValue(AutomationProperties.NameProperty, " ");
+                item.IsKeyboardFocusedChanged += item_IsKeyboardFocusedChanged;
+            }
         }
 
         private void item_IsKeyboardFocusedChanged(object sender, DependencyPropertyChangedEventArgs e) {
@@ -194,7 +211,7 @@ namespace Calterel.Gui.Controls {
             ListView lv = sender as ListView;
             IsInternalEvent = true;
             if (lv.SelectedItem != null) {
-                this.Tag = listview_.lv1.SelectedItem;
+                this.Tag = lv.SelectedItem;
 
                 selectedItem = lv.SelectedItem as PropertyData;
                 NotifyPropertyChange();
