@@ -90,6 +90,12 @@ namespace Calterel.Gui.Controls
             get { return imageWidth_ > 0 ? this.Width / imageWidth_ : 0; }
         }
 
+        /// vertical pixels per inch (the preview is stretched to the page on each axis)
+        private double ScaleY
+        {
+            get { return imageHeight_ > 0 ? this.Height / imageHeight_ : 0; }
+        }
+
         private decimal ToDisplay(double inches)
         {
             return decimal.Round(Convert.ToDecimal(isMetric_ ? inches * 2.54 : inches), 2);
@@ -103,10 +109,10 @@ namespace Calterel.Gui.Controls
         /// corners: 0 top-left, 1 top-right, 2 bottom-left, 3 bottom-right
         private void onHandleDrag(int corner, DragDeltaEventArgs e)
         {
-            if (Scale <= 0)
+            if (Scale <= 0 || ScaleY <= 0)
                 return;
             double dx = e.HorizontalChange / Scale;
-            double dy = e.VerticalChange / Scale;
+            double dy = e.VerticalChange / ScaleY;
             if (corner == 0 || corner == 2)
                 left_ += dx;
             else
@@ -159,7 +165,7 @@ namespace Calterel.Gui.Controls
                 handle.Visibility = box_.Visibility;
             if (!show)
                 return;
-            double x1 = left_ * Scale, y1 = top_ * Scale, x2 = right_ * Scale, y2 = bottom_ * Scale;
+            double x1 = left_ * Scale, y1 = top_ * ScaleY, x2 = right_ * Scale, y2 = bottom_ * ScaleY;
             Canvas.SetLeft(box_, x1);
             Canvas.SetTop(box_, y1);
             box_.Width = Math.Max(0, x2 - x1);
