@@ -140,7 +140,7 @@ namespace Calterel.Gui.Controls
         {
             set 
             { 
-                Seperator.Visibility = Visibility.Hidden; 
+                Seperator.Visibility = value ? Visibility.Visible : Visibility.Hidden;
             }
         }
 

@@ -40,7 +40,7 @@ namespace Calterel.Gui.Controls.Automation
 
             AccessText accessText = new AccessText();
             accessText.Text = name;
-            string accessKey = "Hotkey is " + accessText.AccessKey ;
+            string accessKey = accessText.AccessKey != (char)0 ? "Alt+" + accessText.AccessKey : "";
 
             return accessKey;
         }
