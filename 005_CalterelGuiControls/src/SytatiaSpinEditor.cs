@@ -36,7 +36,7 @@ namespace Calterel.Gui.Controls
             textBox_.MinWidth = 48;
             textBox_.VerticalContentAlignment = VerticalAlignment.Center;
             textBox_.LostKeyboardFocus += delegate { CommitText(); };
-            textBox_.KeyDown += new KeyEventHandler(onTextKeyDown);
+            textBox_.PreviewKeyDown += new KeyEventHandler(onTextKeyDown);
             Grid.SetRowSpan(textBox_, 2);
             grid.Children.Add(textBox_);
             grid.Children.Add(CreateButton("+", 0, step_));
