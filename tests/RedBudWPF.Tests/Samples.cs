@@ -4,7 +4,7 @@ using RedBudWPF.RBDataStore;
 
 namespace RedBudWPF.Tests
 {
-    // Reads the sample documents shipped in 001_RedBudWPF/samples and parses them as the program does.
+    // Reads the sample documents shipped in RedBudWPF/samples and parses them as the program does.
     static class Samples
     {
         public static string Read(string name)
