@@ -14,8 +14,7 @@ namespace Calterel.Gui
         {
             InitializeComponent();
             GuiController_ = controller;
-            object obj = GuiController_.Invoke("getOemString", new object[] { "ApplicationName" });
-            string WindowName = obj as string;
+            string WindowName = GuiController_.Invoke("getOemString", new object[] { "ApplicationName" }) as string;
             if (WindowName == null) 
             {
                 WindowName = "Scan Center";

@@ -47,10 +47,10 @@ namespace Calterel.Gui.Popups
 
         private static void OnScaleChange(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            DeviceSelectionDialog dd = sender as DeviceSelectionDialog;
-            if (dd != null)
+            DeviceSelectionDialog dialog = sender as DeviceSelectionDialog;
+            if (dialog != null)
             {
-                dd.Scale = Convert.ToDouble(e.NewValue, System.Globalization.CultureInfo.InvariantCulture); ;
+                dialog.Scale = Convert.ToDouble(e.NewValue, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         public double Scale
@@ -76,7 +76,7 @@ namespace Calterel.Gui.Popups
 			this.InitializeComponent();
             activityContainer_ = mainContainer as IActivityContainer;
 			mainContainer_ = mainContainer;
-			eventId_ = (string)eventId;
+			eventId_ = eventId;
             controller_ = controller;
 			HandleRadioButtonState();
             scaleTransform_.ScaleX = 0;
@@ -135,8 +135,7 @@ namespace Calterel.Gui.Popups
 		private void rbutton_Scanners_Already_Found_Checked(object sender, RoutedEventArgs e)
 		{
 			HandleRadioButtonState();
-			string reqString = "";
-			reqString = "<enumtype>cacheddevice</enumtype>";
+			string reqString = "<enumtype>cacheddevice</enumtype>";
 			EnableAllControls(false);
 			waitSpinner.Spin = true;
 			controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.EnumDevices", reqString });
@@ -301,12 +300,12 @@ namespace Calterel.Gui.Popups
 
 		private void SelectDevice()
 		{
-			string devname = Device_List.SelectedDevice;
+			string deviceInfo = Device_List.SelectedDevice;
 
 			if (mainContainer_ != null)
 			{
                 dialogData_ = "DiscoverySelect";
-				extraData_ = devname;
+				extraData_ = deviceInfo;
 				mainContainer_.CloseContainer();
 			}			
 		}
@@ -361,13 +360,13 @@ namespace Calterel.Gui.Popups
 
 		public void OnFrameworkCallback(string cmdId, string data)
 		{
-            string[] strValues = cmdId.Split(CmdContants.cmdSeparator, StringSplitOptions.RemoveEmptyEntries);
-            string param1 = (strValues.Length > 1 ? strValues[1] : "");
-            string param2 = (strValues.Length > 2 ? strValues[2] : "");
+            string[] cmdParts = cmdId.Split(CmdContants.cmdSeparator, StringSplitOptions.RemoveEmptyEntries);
+            string eventName = (cmdParts.Length > 1 ? cmdParts[1] : "");
+            string eventStatus = (cmdParts.Length > 2 ? cmdParts[2] : "");
 
-			if (param1.Equals("EnumerationStatus"))
+			if (eventName.Equals("EnumerationStatus"))
 			{
-				if (param2.Equals("Success"))
+				if (eventStatus.Equals("Success"))
 				{
 					Device_List.SetListBoxContent(data);
 					waitSpinner.Spin = false;
@@ -380,7 +379,7 @@ namespace Calterel.Gui.Popups
 						}
 					}
 				}
-				else if (param2.Equals("Failed"))
+				else if (eventStatus.Equals("Failed"))
 				{
 					waitSpinner.Spin = false;
 					EnableAllControls(true);

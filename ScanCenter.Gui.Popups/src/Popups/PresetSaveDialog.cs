@@ -274,12 +274,12 @@ namespace Calterel.Gui.Popups
       scaleTransform_.CenterY = LayoutRoot.Height / 2;
       this.RenderTransform = scaleTransform_;
 
-      string[] arr = extraData.Split(':');
-      if (arr.Length > 1)
+      string[] extraDataParts = extraData.Split(':');
+      if (extraDataParts.Length > 1)
       {
-        currentPresetInfo_ = arr[1];
+        currentPresetInfo_ = extraDataParts[1];
       }
-      presetData_ = arr[0];
+      presetData_ = extraDataParts[0];
 
       PopulateCurrentPresetInfo(currentPresetInfo_);
 
@@ -304,8 +304,7 @@ namespace Calterel.Gui.Popups
 
       if (controller_ != null)
       {
-        object desktopresult = controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.CheckShortcutForCurrentDevice", presetId });
-        string stringResult = desktopresult as string;
+        string stringResult = controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.CheckShortcutForCurrentDevice", presetId }) as string;
         if (!stringResult.Equals("true", StringComparison.InvariantCultureIgnoreCase))
           retVal = false;
       }
@@ -316,12 +315,12 @@ namespace Calterel.Gui.Popups
     /// <summary>
     /// Handles the Populated Current Preset Info
     /// </summary>
-    /// <param name="currentPresetInfo_">Current Preset </param>
-    private void PopulateCurrentPresetInfo(string currentPresetInfo_)
+    /// <param name="currentPresetInfo">Current Preset </param>
+    private void PopulateCurrentPresetInfo(string currentPresetInfo)
     {
       try
       {
-        XDocument doc = XDocument.Load(new System.IO.StringReader(currentPresetInfo_));
+        XDocument doc = XDocument.Load(new System.IO.StringReader(currentPresetInfo));
         if (doc != null && doc.Root != null)
         {
           XElement currentPresetElement = (doc.Root.FirstNode as XElement);
@@ -329,19 +328,19 @@ namespace Calterel.Gui.Popups
           {
             if (currentPresetElement.Name.Equals(XName.Get("presetimage")))
             {
-              this.custome_preset_icon.SourceImage = currentPresetElement.Value.ToString();
+              this.custome_preset_icon.SourceImage = currentPresetElement.Value;
             }
             else if (currentPresetElement.Name.Equals(XName.Get("icon")))
             {
-              this.oldPresetIcon_ = currentPresetElement.Value.ToString();
+              this.oldPresetIcon_ = currentPresetElement.Value;
             }
             else if (currentPresetElement.Name.Equals(XName.Get("presettype")))
             {
-              this.oldPresetType_ = currentPresetElement.Value.ToString();
+              this.oldPresetType_ = currentPresetElement.Value;
             }
             else if (currentPresetElement.Name.Equals(XName.Get("presetname")))
             {
-              this.initialPresetName_ = currentPresetElement.Value.ToString();
+              this.initialPresetName_ = currentPresetElement.Value;
               this.selected_preset_name.Text = initialPresetName_;
             }
             else if (currentPresetElement.Name.Equals(XName.Get("isfactory")))
@@ -609,10 +608,9 @@ namespace Calterel.Gui.Popups
     {
       bool retValue = false;
 
-      string inputValue = strInput;
-      foreach (char invalidChar in inputValue)
+      foreach (char inputChar in strInput)
       {
-        if (discardedChars_.Contains(invalidChar))
+        if (discardedChars_.Contains(inputChar))
         {
           retValue = true;
           break;
@@ -661,7 +659,7 @@ namespace Calterel.Gui.Popups
     /// <returns>Validity of the preset name</returns>
     private bool IsValidPresetName()
     {
-      bool IsValidPresetName = false;
+      bool isValidName = false;
 
       this.preset_name.Text = this.preset_name.Text.Trim();
 
@@ -670,12 +668,12 @@ namespace Calterel.Gui.Popups
         if (this.preset_name.Text.Length < 1)
         {
           ShowUserMessage("MSGTITLE_SHORTCUT", "MSGSTRING_SHORTCUT_EMPTY_NAME");
-          IsValidPresetName = false;
+          isValidName = false;
         }
         else
         {
-          IsValidPresetName = ValidatePresetName(this.preset_name.Text);
-          if (!IsValidPresetName)
+          isValidName = ValidatePresetName(this.preset_name.Text);
+          if (!isValidName)
           {
             ShowUserMessage("MSGTITLE_SHORTCUT", "MSGSTRING_SHORTCUT_DUPLICATE_NAME");
           }
@@ -686,19 +684,19 @@ namespace Calterel.Gui.Popups
         if (this.selected_preset_name.Text.Length < 1)
         {
           ShowUserMessage("MSGTITLE_SHORTCUT", "MSGSTRING_SHORTCUT_EMPTY_NAME");
-          IsValidPresetName = false;
+          isValidName = false;
         }
         else
         {
-          IsValidPresetName = ValidatePresetName(this.selected_preset_name.Text);
-          if (!IsValidPresetName)
+          isValidName = ValidatePresetName(this.selected_preset_name.Text);
+          if (!isValidName)
           {
             ShowUserMessage("MSGTITLE_SHORTCUT", "MSGSTRING_SHORTCUT_DUPLICATE_NAME");
           }
         }
       }
 
-      return IsValidPresetName;
+      return isValidName;
     }
 
     /// <summary>
@@ -710,11 +708,7 @@ namespace Calterel.Gui.Popups
       bool isSameDesktopShortcutExists = false;
       if (controller_ != null && this.DesktopShortcut_chkBox.IsEnabled)
       {
-        object checkResult = null;
-        string checkResultString;
-
-        checkResult = controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.IsDesktopShortcutExists", isNewPreset_ ? this.preset_name.Text : this.selected_preset_name.Text });
-        checkResultString = checkResult as string;
+        string checkResultString = controller_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.IsDesktopShortcutExists", isNewPreset_ ? this.preset_name.Text : this.selected_preset_name.Text }) as string;
 
         if (checkResultString.Equals("true", StringComparison.InvariantCultureIgnoreCase))
         {
