@@ -38,14 +38,12 @@ namespace Calterel.Gui.Common
        public static string EncodeToBase64(string input)
        {
            byte[] bytesToEncode = Encoding.UTF8.GetBytes(input);
-           string result = Convert.ToBase64String(bytesToEncode);
-           return result;
+           return Convert.ToBase64String(bytesToEncode);
        }
        public static string DecodeFromBase64(string input)
        {
            byte[] decodeBytes = Convert.FromBase64String(input);
-           string result = Encoding.UTF8.GetString(decodeBytes);
-           return result;
+           return Encoding.UTF8.GetString(decodeBytes);
 
        }
     }

@@ -247,8 +247,8 @@ namespace Calterel.Gui.Common
                     {
                         // append time to string, the milliseconds after the seconds
                         DateTimeFormatInfo format = CultureInfo.CurrentCulture.DateTimeFormat;
-                        String indiaTime = DateTime.Now.ToString(format.ShortDatePattern + " " + format.LongTimePattern.Replace("ss", "ss.fff"));
-                        writer.WriteLine("[{0}]\t{1}", indiaTime, message);
+                        String timeStamp = DateTime.Now.ToString(format.ShortDatePattern + " " + format.LongTimePattern.Replace("ss", "ss.fff"));
+                        writer.WriteLine("[{0}]\t{1}", timeStamp, message);
 
                         // close the stream
                         writer.Close();

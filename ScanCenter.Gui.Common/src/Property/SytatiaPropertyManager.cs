@@ -342,7 +342,6 @@ namespace Calterel.Gui.Common.Property
 
         public string GetScanPropertyData()
         {
-            string result = "";
             StringBuilder builder = new StringBuilder();
             builder.AppendFormat("<{0}>", scanConfigRootNodeName_);
             foreach (KeyValuePair<string, IScanPropertyControl> pair in propertyControlMap_)
@@ -357,8 +356,7 @@ namespace Calterel.Gui.Common.Property
                 }
             }
             builder.AppendFormat("</{0}>", scanConfigRootNodeName_);
-            result = builder.ToString();
-            return result;
+            return builder.ToString();
         }
 
         public void EnableControls(bool enable)
@@ -417,9 +415,7 @@ namespace Calterel.Gui.Common.Property
 
         public static string getUriFromWindowsPath(string filePath)
         {
-            string uri = filePath;
-            uri = uri.Replace('\\', '/');
-            return uri;
+            return filePath.Replace('\\', '/');
         }
 
         public void ShowControlError(FrameworkElement element, string message)
