@@ -125,8 +125,7 @@ namespace Calterel.Gui.Controls
         {
             try
             {
-                string imagePath = BULLET_IMAGE_PATH;
-                imgButton.Source = SytatiaPropertyManager.Instance.GetLocalizedImage(imagePath);
+                imgButton.Source = SytatiaPropertyManager.Instance.GetLocalizedImage(BULLET_IMAGE_PATH);
             }
             catch (Exception) { }
         }

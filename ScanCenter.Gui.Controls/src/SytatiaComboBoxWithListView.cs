@@ -142,18 +142,18 @@ namespace Calterel.Gui.Controls {
             }
 
             set {
-                string propId = "";
+                string selectedId = "";
                 XDocument xmlDoc = XDocument.Parse(value);
                 if (xmlDoc != null) {
                     XElement rootNode = xmlDoc.Root;
                     if (rootNode != null) {
                         XAttribute attrib = rootNode.Attribute(XName.Get("select"));
-                        propId = attrib.Value;
+                        selectedId = attrib.Value;
 
                         for (int i = 0; i < Items.Count; i++) {
                             if (Items.GetItemAt(i).GetType().Equals(typeof(PropertyData))) {
                                 PropertyData item = Items.GetItemAt(i) as PropertyData;
-                                if (item.Id.Equals(propId)) {
+                                if (item.Id.Equals(selectedId)) {
                                     this.SelectedItem = item;
                                     this.selectedItem = item;
                                     return;
@@ -162,7 +162,7 @@ namespace Calterel.Gui.Controls {
                                 ToggleListView listview = Items.GetItemAt(i) as ToggleListView;
                                 if (listview != null) {
                                     this.SelectedIndex = -1;
-                                    listview.SelectItem(propId);
+                                    listview.SelectItem(selectedId);
                                 }
                             }
                         }

@@ -54,7 +54,7 @@ namespace Calterel.Gui.Controls
                 {
                     XAttribute nameAttribute = doc.Root.Attribute(XName.Get("name"));
                     XAttribute ipAttribute = doc.Root.Attribute(XName.Get("ip"));
-                    XAttribute usbAttribute = doc.Root.Attribute(XName.Get("driver"));
+                    XAttribute driverAttribute = doc.Root.Attribute(XName.Get("driver"));
 
                     if (nameAttribute != null)
                     {
@@ -76,10 +76,10 @@ namespace Calterel.Gui.Controls
                         lblIp.Text = portLbl + " : " + ipAttribute.Value;
                     }
 
-                    if (usbAttribute != null)
+                    if (driverAttribute != null)
                     {
                         string driverLbl = SytatiaPropertyManager.Instance.GetLocalString("LBL_DRIVER_NAME");
-                        lblDriver.Text = driverLbl + " : " + usbAttribute.Value;
+                        lblDriver.Text = driverLbl + " : " + driverAttribute.Value;
                     }
 
                 }

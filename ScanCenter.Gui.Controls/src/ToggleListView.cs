@@ -31,7 +31,7 @@ namespace Calterel.Gui.Controls
 
         void listToggle_IsKeyboardFocusedChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (FocusSetFlag && lv1.SelectedItem != null)
+            if (FocusSetFlag && itemListView.SelectedItem != null)
             {
                 SetKeyboardFocus();
             }
@@ -66,7 +66,7 @@ namespace Calterel.Gui.Controls
                 }
                 else if (listToggle.IsChecked == true && listToggle.IsKeyboardFocused)
                 {
-                    lv1.SelectedIndex = -1;
+                    itemListView.SelectedIndex = -1;
                     selectedItem = null;
                 }
             }
@@ -85,13 +85,13 @@ namespace Calterel.Gui.Controls
         {
             if (listHeight_ == 0)
             {
-                listHeight_ = lv1.ActualHeight;
-                lv1.Height = 0;
+                listHeight_ = itemListView.ActualHeight;
+                itemListView.Height = 0;
             }
 
-            if (selectedItem != null && selectedItem != lv1.SelectedItem)
+            if (selectedItem != null && selectedItem != itemListView.SelectedItem)
             {
-                lv1.SelectedItem = selectedItem;
+                itemListView.SelectedItem = selectedItem;
                 listToggle.IsChecked = true;
             }
         }
@@ -101,24 +101,24 @@ namespace Calterel.Gui.Controls
             XDocument xmlDoc = XDocument.Parse(data);
             if (xmlDoc != null)
             {
-                XAttribute name = xmlDoc.Root.Attribute(XName.Get("value"));
-                if (name != null)
+                XAttribute headerAttr = xmlDoc.Root.Attribute(XName.Get("value"));
+                if (headerAttr != null)
                 {
-                    headerText_ = name.Value;
+                    headerText_ = headerAttr.Value;
                     listToggle.Content = headerText_;
                 }
 
                 for (XElement xemItem = xmlDoc.Root.FirstNode as XElement; xemItem != null; xemItem = xemItem.NextNode as XElement)
                 {
 
-                    XAttribute idProperty = xemItem.Attribute(XName.Get("id")) as XAttribute;
-                    if (idProperty != null)
+                    XAttribute idAttr = xemItem.Attribute(XName.Get("id"));
+                    if (idAttr != null)
                     {
                         PropertyData listItem = new PropertyData();
-                        listItem.Id = idProperty.Value;
+                        listItem.Id = idAttr.Value;
                         listItem.Value = xemItem.Value;
-                        lv1.Items.Add(listItem);
-                        if (idProperty.Value.Equals(selectvalue))
+                        itemListView.Items.Add(listItem);
+                        if (idAttr.Value.Equals(selectvalue))
                         {
                             selectedItem = listItem;
                         }
@@ -127,9 +127,9 @@ namespace Calterel.Gui.Controls
             }
         }
 
-        private void lv1_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void itemListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            selectedItem = lv1.SelectedItem as PropertyData;
+            selectedItem = itemListView.SelectedItem as PropertyData;
             if (selectionChanged != null)
             {
                 selectionChanged(sender, e);
@@ -138,7 +138,7 @@ namespace Calterel.Gui.Controls
 
         internal void UnselectAllItems()
         {
-            lv1.SelectedIndex = -1;
+            itemListView.SelectedIndex = -1;
             selectedItem = null;
             listToggle.IsChecked = false;
         }
@@ -149,9 +149,9 @@ namespace Calterel.Gui.Controls
 
             if (item.Length > 0)
             {
-                for (int index = 0; index < lv1.Items.Count; ++index)
+                for (int index = 0; index < itemListView.Items.Count; ++index)
                 {
-                    PropertyData data = lv1.Items.GetItemAt(index) as PropertyData;
+                    PropertyData data = itemListView.Items.GetItemAt(index) as PropertyData;
                     if (data.Id.Equals(item))
                     {
                        
@@ -187,9 +187,9 @@ namespace Calterel.Gui.Controls
 
         public void SetKeyboardFocus()
         {
-            if (lv1.SelectedItem != null)
+            if (itemListView.SelectedItem != null)
             {
-                ListViewItem itemContainer = (ListViewItem)lv1.ItemContainerGenerator.ContainerFromItem(lv1.SelectedItem);
+                ListViewItem itemContainer = (ListViewItem)itemListView.ItemContainerGenerator.ContainerFromItem(itemListView.SelectedItem);
                 if (itemContainer != null)
                 {
                     if (itemContainer.IsKeyboardFocused == false)
@@ -200,13 +200,13 @@ namespace Calterel.Gui.Controls
             }
             else
             {
-                ListViewItem itemContainer = (ListViewItem)lv1.ItemContainerGenerator.ContainerFromIndex(0);
+                ListViewItem itemContainer = (ListViewItem)itemListView.ItemContainerGenerator.ContainerFromIndex(0);
                 if (itemContainer != null)
                 {
                     if (itemContainer.IsKeyboardFocused == false)
                     {
                         Keyboard.Focus(itemContainer);
-                        lv1.SelectedIndex = 0;
+                        itemListView.SelectedIndex = 0;
                     }
                 }
             }
@@ -214,7 +214,7 @@ namespace Calterel.Gui.Controls
         public bool HasElementKeyboardFocus(int index)
         {
             bool set = false;
-            ListViewItem itemContainer = (ListViewItem)lv1.ItemContainerGenerator.ContainerFromIndex(index);
+            ListViewItem itemContainer = (ListViewItem)itemListView.ItemContainerGenerator.ContainerFromIndex(index);
             if (itemContainer != null)
             {
                 if (itemContainer.IsKeyboardFocused == true)
