@@ -14,7 +14,7 @@ namespace Calterel.Gui.Common
         bool IsOpaqued { get; set; }
         void ShowBusyDialog(bool show, string txtContent = "");
         void ShowBusyText(bool show, string txtContent = "");
-        void ShowPopupDialog(string dialogName, bool show, string extraData, string windowname_);
+        void ShowPopupDialog(string dialogName, bool show, string extraData, string titleId);
         int ShowMessageBox(params object[] args);
         void ShowContainerControl(string controlName, bool visible);
         void UpdateContainerControl(string controlName, string Value);

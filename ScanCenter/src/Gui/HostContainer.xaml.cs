@@ -76,9 +76,7 @@ namespace Calterel.Gui
                         title = title + " : " + appName;
                     }
                 }
-                Object rtl = guiController_.Invoke("isRtlLayout");
-                int rlay = Convert.ToInt32(rtl);
-                if (1 == rlay)
+                if (1 == Convert.ToInt32(guiController_.Invoke("isRtlLayout")))
                 {
                     this.FlowDirection = FlowDirection.RightToLeft;
                 }
@@ -172,22 +170,22 @@ namespace Calterel.Gui
                 Win32Helper.AddWin32Handler(this, OnWin32Event);
                 Win32Helper.InsertSystemMenu(this, true, 5, 0, "", "", "");
 
-                string menuAboutAnchar = LocalizeAdapter.Instance.getLocalString("LBL_ABOUT");
-                string menuAbout = menuAboutAnchar;
+                string menuAboutWithAccelerator = LocalizeAdapter.Instance.getLocalString("LBL_ABOUT");
+                string menuAbout = menuAboutWithAccelerator;
                 if (menuAbout.StartsWith("&"))
                 {
                     menuAbout = menuAbout.Remove(0, 1);
                 }
 
-                menuAboutAnchar += " ";
+                menuAboutWithAccelerator += " ";
                 menuAbout += " ";
                 string productName = guiController_.Invoke("getOemString", "ApplicationName") as String;
                 if (productName != null)
                 {
-                    menuAboutAnchar += productName;
+                    menuAboutWithAccelerator += productName;
                     menuAbout += productName;
                 }
-                Win32Helper.InsertSystemMenu(this, false, 6, ABOUT_SYSTEM_MENU_ID, "/icmd=ShowAbout", menuAboutAnchar, menuAbout);
+                Win32Helper.InsertSystemMenu(this, false, 6, ABOUT_SYSTEM_MENU_ID, "/icmd=ShowAbout", menuAboutWithAccelerator, menuAbout);
             }
             this.firstTimeLoaded_ = true;
             
@@ -259,9 +257,9 @@ namespace Calterel.Gui
         {
             set
             {
-                Thickness th_ = this.Margin;
-                th_.Left += value;
-                this.Margin = th_;
+                Thickness margin = this.Margin;
+                margin.Left += value;
+                this.Margin = margin;
             }
         }
 
@@ -269,9 +267,9 @@ namespace Calterel.Gui
         {
             set
             {
-                Thickness th_ = this.Margin;
-                th_.Left -= value;
-                this.Margin = th_;
+                Thickness margin = this.Margin;
+                margin.Left -= value;
+                this.Margin = margin;
             }
         }
 
@@ -391,11 +389,11 @@ namespace Calterel.Gui
             {
                 return false;
             }
-            Type SearchScreenType = Type.GetType(fullTypeName);
+            Type screenType = Type.GetType(fullTypeName);
 
-            if (SearchScreenType != null)
+            if (screenType != null)
             {
-                control = Activator.CreateInstance(SearchScreenType, guiController_) as UserControl;
+                control = Activator.CreateInstance(screenType, guiController_) as UserControl;
                 activity = control as IScreenActivity;
             }
             if (activity != null)
@@ -667,7 +665,7 @@ namespace Calterel.Gui
         {
             Win32Helper.SC_ShowWindow(this);
         }
-        public void ShowPopupDialog(string dialogName, bool show, string extraData, string windowname_)
+        public void ShowPopupDialog(string dialogName, bool show, string extraData, string titleId)
         {
             this.ShowWindowEx();
             Window replaced = commonPopupWindow_;   // a popup still open under this one (About from a popup's loop)
@@ -679,52 +677,52 @@ namespace Calterel.Gui
             }
             else if (dialogName.Equals("SAVE_LOCATION_SELECT", StringComparison.InvariantCultureIgnoreCase))
             {
-                PopupContainer popCon = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
-                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(windowname_);
-                popCon.Title = popTitle;
-                commonPopupWindow_ = popCon;
-                FolderSelectionWindow popDev = new FolderSelectionWindow(this, this.guiController_, dialogName, extraData);
-                popDev.Title = popTitle;
-                popCon.SetContent(dialogName, popDev);
+                PopupContainer popupContainer = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
+                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(titleId);
+                popupContainer.Title = popTitle;
+                commonPopupWindow_ = popupContainer;
+                FolderSelectionWindow dialog = new FolderSelectionWindow(this, this.guiController_, dialogName, extraData);
+                dialog.Title = popTitle;
+                popupContainer.SetContent(dialogName, dialog);
             }
             else if (dialogName.Equals("SAVE_PRESET_DIALOG", StringComparison.InvariantCultureIgnoreCase))
             {
-                PopupContainer popCon = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
-                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(windowname_);
-                popCon.Title = popTitle;
-                commonPopupWindow_ = popCon;
-                PresetSaveDialog popDev = new PresetSaveDialog(this, this.guiController_, dialogName, extraData);
-                popDev.Title = popTitle;
-                popCon.SetContent(dialogName, popDev);
+                PopupContainer popupContainer = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
+                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(titleId);
+                popupContainer.Title = popTitle;
+                commonPopupWindow_ = popupContainer;
+                PresetSaveDialog dialog = new PresetSaveDialog(this, this.guiController_, dialogName, extraData);
+                dialog.Title = popTitle;
+                popupContainer.SetContent(dialogName, dialog);
             }
             else if (dialogName.Equals("SCAN_ANOTHER_DIALOG", StringComparison.InvariantCultureIgnoreCase))
             {
-                PopupContainer popCon = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
-                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(windowname_);
-                popCon.Title = popTitle;
-                commonPopupWindow_ = popCon;
-                ScanAnotherPage popDev = new ScanAnotherPage(this, this.guiController_, dialogName, extraData);
-                popDev.Title = popTitle;
-                popCon.SetContent(dialogName, popDev);
+                PopupContainer popupContainer = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
+                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(titleId);
+                popupContainer.Title = popTitle;
+                commonPopupWindow_ = popupContainer;
+                ScanAnotherPage dialog = new ScanAnotherPage(this, this.guiController_, dialogName, extraData);
+                dialog.Title = popTitle;
+                popupContainer.SetContent(dialogName, dialog);
             }
             else if (dialogName.Equals("DEVICE_SELECTION_DIALOG", StringComparison.InvariantCultureIgnoreCase))
             {
-                PopupContainer popCon = new PopupContainer(Win32Helper.GetClientLeftTop(this), "DevSearchPopup");
-                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(windowname_);
-                popCon.Title = popTitle;
-                commonPopupWindow_ = popCon;
-                DeviceSelectionDialog popDev = new DeviceSelectionDialog(this, this.guiController_, dialogName, extraData);
-                popDev.Title = popTitle;
-                popCon.SetContent(dialogName, popDev);
-                popupMap_.Add(dialogName, popDev);
+                PopupContainer popupContainer = new PopupContainer(Win32Helper.GetClientLeftTop(this), "DevSearchPopup");
+                string popTitle = SytatiaPropertyManager.Instance.GetLocalString(titleId);
+                popupContainer.Title = popTitle;
+                commonPopupWindow_ = popupContainer;
+                DeviceSelectionDialog dialog = new DeviceSelectionDialog(this, this.guiController_, dialogName, extraData);
+                dialog.Title = popTitle;
+                popupContainer.SetContent(dialogName, dialog);
+                popupMap_.Add(dialogName, dialog);
             }
             else if (dialogName.Equals("ABOUT_DIALOG", StringComparison.InvariantCultureIgnoreCase))
             {
-                PopupContainer popCon = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
-                commonPopupWindow_ = popCon;
-                AboutPage popDev = new AboutPage(this, this.guiController_, dialogName, extraData);
-                popCon.SetContent(dialogName, popDev);
-                popupMap_.Add(dialogName, popDev);
+                PopupContainer popupContainer = new PopupContainer(Win32Helper.GetClientLeftTop(this), "NormalPopup");
+                commonPopupWindow_ = popupContainer;
+                AboutPage dialog = new AboutPage(this, this.guiController_, dialogName, extraData);
+                popupContainer.SetContent(dialogName, dialog);
+                popupMap_.Add(dialogName, dialog);
             }
             ShowCommonPopup(show);
             if (show)
@@ -736,7 +734,7 @@ namespace Calterel.Gui
 
         public int ShowMessageBox(params object[] args)
         {
-            int rlt = 1;
+            int result = 1;
             this.ShowWindowEx();
             //string title, string msg, int type, string ID
             if (args.Length == 3)
@@ -745,7 +743,7 @@ namespace Calterel.Gui
                 MessageBox mbox = new MessageBox(Win32Helper.GetClientLeftTop(this), guiController_, args[0] as String, args[1] as String, Convert.ToInt32(args[2]), "");
                 mbox.Owner = Application.Current.MainWindow;
                 mbox.ShowDialog();
-                rlt = mbox.ReturnCode;
+                result = mbox.ReturnCode;
             }
             else if (args.Length == 4)
             {
@@ -753,9 +751,9 @@ namespace Calterel.Gui
                 MessageBox mbox = new MessageBox(Win32Helper.GetClientLeftTop(this), guiController_, args[0] as String, args[1] as String, Convert.ToInt32(args[2]), args[3] as String);
                 mbox.Owner = Application.Current.MainWindow;
                 mbox.ShowDialog();
-                rlt = mbox.ReturnCode;
+                result = mbox.ReturnCode;
             }
-            return rlt;
+            return result;
         }
 
         public void ShowContainerControl(string controlName, bool visible)
@@ -826,8 +824,7 @@ namespace Calterel.Gui
             {
                 while (true)
                 {
-                    IScreenActivity act_ = activityStack_.Pop();
-                    act_.OnScreenDestroy();					
+                    activityStack_.Pop().OnScreenDestroy();					
                 }
             }
             catch (Exception)
@@ -839,11 +836,11 @@ namespace Calterel.Gui
         }
         void toastWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            HelpAndErrorToast win_ = sender as HelpAndErrorToast;
-            if (null != win_)
+            HelpAndErrorToast toast = sender as HelpAndErrorToast;
+            if (null != toast)
             {
-                win_.Left = pointToShowHelpToast.X;
-                win_.Top = pointToShowHelpToast.Y - win_.Height;
+                toast.Left = pointToShowHelpToast.X;
+                toast.Top = pointToShowHelpToast.Y - toast.Height;
             }
         }
         private void MakeOpaqueWindowTransparent(bool transparent)
@@ -933,7 +930,7 @@ namespace Calterel.Gui
 
         private void ShowActivity(int index, bool show)
         {
-            Thickness th_ = this.HostContainerStack.Margin;
+            Thickness margin = this.HostContainerStack.Margin;
             int i = (activityStack_.Count - (index + 1));
             if (i >= 0 && i < activityStack_.Count)
             {
@@ -943,10 +940,10 @@ namespace Calterel.Gui
                     activity.IsVisible = false;
                     if (currentStackPointer_ > index)
                     {
-                        th_.Left += 444;
-                        if (th_.Left < 0)
-                            th_.Left = 0;
-                        this.HostContainerStack.Margin = th_;
+                        margin.Left += 444;
+                        if (margin.Left < 0)
+                            margin.Left = 0;
+                        this.HostContainerStack.Margin = margin;
                     }
                 }
                 else if (!activity.IsVisible)
@@ -956,10 +953,10 @@ namespace Calterel.Gui
                         activity.IsVisible = true;
                         if (currentStackPointer_ > index)
                         {
-                            th_.Left -= 444;
-                            if (th_.Left < 0)
-                                th_.Left = 0;
-                            this.HostContainerStack.Margin = th_;
+                            margin.Left -= 444;
+                            if (margin.Left < 0)
+                                margin.Left = 0;
+                            this.HostContainerStack.Margin = margin;
                         }
                     }
                 }
@@ -1026,7 +1023,7 @@ namespace Calterel.Gui
 
             //Kill the current scanner job ot the save as job if it is current
             IScreenActivity currentAct = GetCurrentActivity();
-            bool cancancel = true;
+            bool canClose = true;
             if (null != currentAct && currentAct.ScreenName == "ReviewPage" && this.isUserCloseClick_)
             {
                 ReviewPage revPageAct = currentAct as ReviewPage;
@@ -1034,12 +1031,12 @@ namespace Calterel.Gui
                 {
                     if (WindowState == WindowState.Minimized)
                         WindowState = WindowState.Normal;
-                    cancancel = revPageAct.CancelImages();
+                    canClose = revPageAct.CancelImages();
                 }
 
 
             }
-            if (cancancel)
+            if (canClose)
             {
                 if (!processWndCloseEvent_ && !this.isWindowClosing_)
                 {
@@ -1053,7 +1050,7 @@ namespace Calterel.Gui
 
             }
 
-            if (!cancancel)
+            if (!canClose)
             {
                 e.Cancel = true;
             }

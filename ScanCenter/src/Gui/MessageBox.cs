@@ -39,8 +39,8 @@ namespace Calterel.Gui
         /// <param name="title">String id of the title.</param>
         /// <param name="message">String id of the message.</param>
         /// <param name="type">Win32 MB_* flags: buttons and icon.</param>
-        /// <param name="id">Optional picture (localized image path) shown with the message.</param>
-        public MessageBox(Point clientLeftTop, IController controller, string title, string message, int type, string id)
+        /// <param name="imagePath">Optional picture (localized image path) shown with the message.</param>
+        public MessageBox(Point clientLeftTop, IController controller, string title, string message, int type, string imagePath)
         {
             Title = LocalText(controller, title);
             WindowStyle = WindowStyle.SingleBorderWindow;
@@ -77,9 +77,9 @@ namespace Calterel.Gui
             }
             body.Children.Add(buttons);
 
-            if (id != null && id.Length > 0)
+            if (imagePath != null && imagePath.Length > 0)
             {
-                ImageSource picture = SytatiaPropertyManager.Instance.GetLocalizedImage(id);
+                ImageSource picture = SytatiaPropertyManager.Instance.GetLocalizedImage(imagePath);
                 if (picture != null)
                 {
                     Image image = new Image();
