@@ -143,8 +143,7 @@ namespace Calterel.Gui
 
                         if (enumerator.Current.Key.Equals(presetId, StringComparison.InvariantCultureIgnoreCase))
                         {
-                            var item = enumerator.Current;
-                            item.Value.isSelected_ = true;
+                            enumerator.Current.Value.isSelected_ = true;
                         }
                         else
                         {

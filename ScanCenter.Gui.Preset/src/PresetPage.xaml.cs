@@ -454,9 +454,7 @@ namespace Calterel.Gui {
 			int defaultLeftMargin = 8;
 			while(enums.MoveNext())
 			{
-				KeyValuePair<string, PresetItem> item = enums.Current;
-
-				PresetItem pitem = item.Value;
+				PresetItem pitem = enums.Current.Value;
 
 				int leftMargin = 14;
 				if(pitem.isFactory_ == true)
@@ -526,18 +524,18 @@ namespace Calterel.Gui {
 			//Adjust previous saved state
 			for (; customCount > 0 && customCount != 10; customCount++)
 			{
-				int uindex = 0;
-				int pindex = customCount / MAX_PRESET_PER_LINE;
+				int pindex = 0;
+				int uindex = customCount / MAX_PRESET_PER_LINE;
 				if(customCount > 4)
 				{
-					uindex = customCount % MAX_PRESET_PER_LINE;
+					pindex = customCount % MAX_PRESET_PER_LINE;
 				}
 				else
 				{
-					uindex = customCount;
+					pindex = customCount;
 				}
 
-				SytatiaPresetButton pbutton = (customStack.Children[pindex] as StackPanel).Children[uindex] as SytatiaPresetButton;
+				SytatiaPresetButton pbutton = (customStack.Children[uindex] as StackPanel).Children[pindex] as SytatiaPresetButton;
 				pbutton.Visibility = Visibility.Collapsed;
 			}
 
@@ -664,8 +662,8 @@ namespace Calterel.Gui {
 				{
 					presetAdapter_.SelectPreset(curPresetId, false);
 
-					PresetItem possPresetItem = presetAdapter_.GetPresetItem(curPresetId);
-					SelectProperPreset(possPresetItem, false);
+					PresetItem curPresetItem = presetAdapter_.GetPresetItem(curPresetId);
+					SelectProperPreset(curPresetItem, false);
 
 					presetAdapter_.SelectPreset(nbutton.ButtonId, true);
 
@@ -773,16 +771,16 @@ namespace Calterel.Gui {
 		
 		private void DeletePresetFromFW(string curPreset)
 		{
-			string tmp = "<PresetData>";
+			string presetData = "<PresetData>";
 			PresetItem item = presetAdapter_.GetPresetItem(curPreset);
 			if(item != null)
 			{
-				tmp += string.Format("<isfactory>{0}</isfactory><presetid>{1}</presetid>",item.isFactory_, curPreset);
+				presetData += string.Format("<isfactory>{0}</isfactory><presetid>{1}</presetid>",item.isFactory_, curPreset);
 			}
-			tmp += "</PresetData>";
+			presetData += "</PresetData>";
 			if (guiController_ != null)
 			{
-				guiController_.Invoke("invokeFwApi", "MODULE_SCAN.DeletePreset" , tmp);
+				guiController_.Invoke("invokeFwApi", "MODULE_SCAN.DeletePreset" , presetData);
 			}
 		}
 	}

@@ -21,19 +21,19 @@ namespace Calterel.Gui
         /// <summary>
         /// Inner class to hold scroll item's data
         /// </summary>
-        private class ScrollItemList
+        private class ScrollItem
         {
             public string label_;
             public string iconImage_;
             public string id_;
             public bool isfactoryDefault_ = true;
 
-            public ScrollItemList()
+            public ScrollItem()
             { 
 
             }
 
-            public ScrollItemList(string label, string icon, string id)
+            public ScrollItem(string label, string icon, string id)
             {
                 label_ = label;
                 iconImage_ = icon;
@@ -49,7 +49,7 @@ namespace Calterel.Gui
         /// <summary>
         /// List of Items added
         /// </summary>
-        private List<ScrollItemList> itemList_;
+        private List<ScrollItem> itemList_;
 
         // To keep track of which position in the list, the component has the focus.
         //
@@ -94,7 +94,7 @@ namespace Calterel.Gui
                 {
                     // Initial Creation of Preset List.
                     //
-                    itemList_ = new List<ScrollItemList>();
+                    itemList_ = new List<ScrollItem>();
                 }
 
                 bool isNewPreset = false;
@@ -106,16 +106,16 @@ namespace Calterel.Gui
                         new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, IgnoreWhitespace = true }));
                     if (xmlExtraData != null && xmlExtraData.Root != null)
                     {
-                        for (XElement xAtt = xmlExtraData.Root.FirstNode as XElement; xAtt != null;
-                            xAtt = xAtt.NextNode as XElement)
+                        for (XElement extraElement = xmlExtraData.Root.FirstNode as XElement; extraElement != null;
+                            extraElement = extraElement.NextNode as XElement)
                         {
-                            if (xAtt.Name.Equals(XName.Get("isNewPreset")))
+                            if (extraElement.Name.Equals(XName.Get("isNewPreset")))
                             {
-                                isNewPreset = Convert.ToBoolean(xAtt.Value);
+                                isNewPreset = Convert.ToBoolean(extraElement.Value);
                             }
-                            if (xAtt.Name.Equals(XName.Get("oldPresetId")))
+                            if (extraElement.Name.Equals(XName.Get("oldPresetId")))
                             {
-                                oldPresetId = xAtt.Value;
+                                oldPresetId = extraElement.Value;
                             }
                         }
                     }
@@ -143,7 +143,7 @@ namespace Calterel.Gui
 
                         if (!isNewPreset)
                         {
-                            foreach (ScrollItemList item in itemList_)
+                            foreach (ScrollItem item in itemList_)
                             {
                                 if (item.id_.Equals(oldPresetId))
                                 {
@@ -171,7 +171,7 @@ namespace Calterel.Gui
                             {
                                 if (!inserted)
                                 {
-                                    itemList_.Add(new ScrollItemList(labelAtt.Value, itemIcon, id));
+                                    itemList_.Add(new ScrollItem(labelAtt.Value, itemIcon, id));
 
                                     itemList_[position].isfactoryDefault_ = Convert.ToBoolean(presetFactory.Value);
                                 }
@@ -249,8 +249,7 @@ namespace Calterel.Gui
                 iconImage = "^[COLOR_MODE]^/fav.png";
             }
             
-            ScrollItemList temp = new ScrollItemList(label, iconImage, presetid);
-            itemList_.Add(temp);
+            itemList_.Add(new ScrollItem(label, iconImage, presetid));
 
             listScroller_.LayoutControls();
             return true;
@@ -359,7 +358,7 @@ namespace Calterel.Gui
         public bool IsPresetExists(String presetId)
         {
             bool isPresetFound = false;
-            foreach (ScrollItemList item in itemList_)
+            foreach (ScrollItem item in itemList_)
             {
                 if (item.id_.Equals(presetId))
                 {
@@ -380,25 +379,25 @@ namespace Calterel.Gui
         /// <returns>UIElement - current position button with label and icon image set</returns>
         public UIElement getItemButton(System.Windows.UIElement itemBtn, int pos)
         {
-            ItemButton temp = itemBtn as ItemButton;
-            if (temp != null && pos < itemList_.Count)
+            ItemButton itemButton = itemBtn as ItemButton;
+            if (itemButton != null && pos < itemList_.Count)
             {
-                temp.ImageSource = Common.Property.SytatiaPropertyManager.Instance.GetLocalizedPath(itemList_[pos].iconImage_);
-                temp.LabelContent = itemList_[pos].label_;
+                itemButton.ImageSource = Common.Property.SytatiaPropertyManager.Instance.GetLocalizedPath(itemList_[pos].iconImage_);
+                itemButton.LabelContent = itemList_[pos].label_;
 
                 if (pos == selectedPos_)
                 {
-                    temp.Selected = true;
+                    itemButton.Selected = true;
                     if (listScroller_ != null)
                         listScroller_.SelectItem(selectedPos_, true);
                 }
                 else
                 {
-                    temp.Selected = false;
+                    itemButton.Selected = false;
                 }
             }
 
-            return temp;
+            return itemButton;
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Calterel.Gui
 
         private void LaunchPresetSettingsDlg(bool isNewPreset)
         {
-            Boolean bOverrideDefaultPreset = false;
+            Boolean bOverrideCurrentPreset = false;
 
             if (PresetAdapter.Instance.GetCustomPresetCount() >= 10)
             {
@@ -74,7 +74,7 @@ namespace Calterel.Gui
                 }
                 else
                 {
-                    bOverrideDefaultPreset = true;
+                    bOverrideCurrentPreset = true;
                 }
             }
 
@@ -102,8 +102,8 @@ namespace Calterel.Gui
                 extraData += "<presetname>" + IconIdPath.EncodeForXml(currPresetItem.presetName_) + "</presetname>";
                 extraData += "<presetid>" + IconIdPath.EncodeForXml(presetId_) + "</presetid>";
                 extraData += "<isfactory>" + currPresetItem.isFactory_ + "</isfactory>";
-                extraData += "<addnew>" + ((bOverrideDefaultPreset) ? false : true) + "</addnew>";
-                extraData += "<hasDesktopShortcut>" + ((currPresetItem.hasDesktopShortcut_) ? true : false) + "</hasDesktopShortcut>";
+                extraData += "<addnew>" + (!bOverrideCurrentPreset) + "</addnew>";
+                extraData += "<hasDesktopShortcut>" + currPresetItem.hasDesktopShortcut_ + "</hasDesktopShortcut>";
                 extraData += "<preview>" + checkBox_preview.IsChecked + "</preview>";
                 extraData += "</CurrentPresetInfo>";
 
@@ -365,7 +365,7 @@ namespace Calterel.Gui
                 {
                     String friendlyName = guiController_.Invoke("getDeviceFreindlyName") as String;
                     dataManager_ = new SytatiaScanDataManager();
-                    dataManager_.Initialize(guiController_, friendlyName, screenName_, this as IScreenActivity);
+                    dataManager_.Initialize(guiController_, friendlyName, screenName_, this);
                     dataManager_.setDeviceConnectionStatus(true);
                 }
                 dataManager_.EnableAllControls(false);
@@ -426,7 +426,7 @@ namespace Calterel.Gui
                         currentAttr = resultEle.Attribute(XName.Get("hasPreview"));
                         if (null != currentAttr)
                         {
-                            checkBox_preview.IsChecked = (currentAttr.Value.ToString().Equals("true", StringComparison.InvariantCultureIgnoreCase));
+                            checkBox_preview.IsChecked = (currentAttr.Value.Equals("true", StringComparison.InvariantCultureIgnoreCase));
                         }
                     }
                 }
@@ -679,8 +679,8 @@ namespace Calterel.Gui
                     return;
                 }
 
-                String resetReviewPath = guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.GetSaveSettings", "") as String;
-                if (null == resetReviewPath) { resetReviewPath = ""; }
+                String reviewFilePath = guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.GetSaveSettings", "") as String;
+                if (null == reviewFilePath) { reviewFilePath = ""; }
 
                 if (checkBox_preview.IsChecked == true)
                 {
@@ -688,7 +688,7 @@ namespace Calterel.Gui
                     if ((null != container_))
                     {
                         String scanProperties = scanSettingsData;
-                        scanProperties = scanProperties + "~<mode>2</mode>" + resetReviewPath;
+                        scanProperties = scanProperties + "~<mode>2</mode>" + reviewFilePath;
                         scanProperties = scanProperties + "~" + GetNextScreenPropertyData();
                         container_.MoveNextScreen("ReviewPage", scanProperties);
                     }
@@ -697,7 +697,7 @@ namespace Calterel.Gui
                 {
                     button_driverStng.IsEnabled = false;
                     SetProperty();
-                    String scanProperties = "<mode>2</mode>" + resetReviewPath;
+                    String scanProperties = "<mode>2</mode>" + reviewFilePath;
                     DoScan(scanProperties);
                 }
             }
@@ -774,25 +774,24 @@ namespace Calterel.Gui
         public void AddPresetToList(string presetXml)
         {
             //Save resets to the device
-            String deviceData = presetXml;
             // The extra data follows the last ':', values in the preset xml may hold one.
-            int separator = deviceData.LastIndexOf(':');
+            int separator = presetXml.LastIndexOf(':');
             String extraData = "";
             if(separator > -1)
             {
-                extraData = deviceData.Substring(separator + 1);
+                extraData = presetXml.Substring(separator + 1);
             }
-            String deviceXmlData = separator > -1 ? deviceData.Substring(0, separator) : deviceData;
+            String presetData = separator > -1 ? presetXml.Substring(0, separator) : presetXml;
 
             Boolean bIsNew = false;
             String oldPresetId = "";
             String newPresetId = "";
             try
             {
-                XDocument deviceDoc = XDocument.Load(XmlReader.Create(new StringReader(extraData), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
-                if ((null != deviceDoc) && (null!=deviceDoc.Root))
+                XDocument extraDataDoc = XDocument.Load(XmlReader.Create(new StringReader(extraData), new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
+                if ((null != extraDataDoc) && (null!=extraDataDoc.Root))
                 {
-                    XElement node = deviceDoc.Root.FirstNode as XElement;
+                    XElement node = extraDataDoc.Root.FirstNode as XElement;
                     while (null != node)
                     {
                         if (node.Name.Equals(XName.Get("isNewPreset")))
@@ -820,7 +819,7 @@ namespace Calterel.Gui
             {
                 PresetAdapter.Instance.RemovePresetForRename(oldPresetId, newPresetId);
             }
-            presetId = PresetAdapter.Instance.AddPreset(deviceXmlData);
+            presetId = PresetAdapter.Instance.AddPreset(presetData);
             if ((null != presetId) && (presetId.Length > 0))
             {
                 PresetAdapter.Instance.SelectPreset(presetId, true);
