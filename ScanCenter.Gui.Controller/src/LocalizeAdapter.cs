@@ -111,8 +111,7 @@ namespace Calterel.Gui.Controller
       {
         try
         {
-          string appLangCode = (String)appController_.Invoke(muiGetLangCodeMethod_);
-          return appLangCode;
+          return (String)appController_.Invoke(muiGetLangCodeMethod_);
         }
         catch (Exception)
         {
@@ -134,7 +133,7 @@ namespace Calterel.Gui.Controller
         try
         {
           int needRtlMenu = Convert.ToInt32(appController_.Invoke(muiRtlCheckMethod_));
-          return (needRtlMenu == 1) ? true : false;
+          return needRtlMenu == 1;
         }
         catch (Exception)
         {
@@ -155,8 +154,7 @@ namespace Calterel.Gui.Controller
       {
         try
         {
-          RegionInfo reg = RegionInfo.CurrentRegion;
-          return (reg.IsMetric);     
+          return RegionInfo.CurrentRegion.IsMetric;
         }
         catch (Exception)
         {

@@ -12,7 +12,7 @@ namespace Calterel.Gui.Controller
     private bool isNetworkDevice_;       //!< True if device is connected over ethernet network
     private string friendlyName_ = "";      //!< Scanner friendly name (supplied by user)
     private string ipv4Address_ = "";       //!< Internet Protocol version 4 address for scanner
-    private bool isValidDevice_;         //!< Set if device came as command line parameter
+    private bool isValidCommandLineDevice_;         //!< Set if device came as command line parameter
     private bool isFriendlyNameProvided;
     private bool isIpAddressProvided;
     private string vendorName_;
@@ -94,11 +94,11 @@ namespace Calterel.Gui.Controller
     {
       get
       {
-        return isValidDevice_;
+        return isValidCommandLineDevice_;
       }
       set
       {
-        isValidDevice_ = value;
+        isValidCommandLineDevice_ = value;
       }
     }
 
@@ -196,8 +196,7 @@ namespace Calterel.Gui.Controller
             {
               IpV4 = childNode.Value.Trim();
 
-              bool isIpv4Validated = ValidateIpv4Address(IpV4);
-              if (!isIpv4Validated)
+              if (!ValidateIpv4Address(IpV4))
               {
                 IpV4 = "";
               }

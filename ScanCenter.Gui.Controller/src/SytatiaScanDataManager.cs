@@ -372,8 +372,6 @@ namespace Calterel.Gui.Controller
      */
     public string GetScanPropertyData(bool changeOnly = false)
     {
-      string payload = "";
-
       StringBuilder sb = new StringBuilder();
 
       sb.AppendFormat("<{0}>", scanConfigRootNodeName_);
@@ -401,9 +399,7 @@ namespace Calterel.Gui.Controller
 
       sb.AppendFormat("</{0}>", scanConfigRootNodeName_);
 
-      payload = sb.ToString();
-
-      return payload;
+      return sb.ToString();
     }
 
     /**
@@ -601,9 +597,7 @@ namespace Calterel.Gui.Controller
     {
       using (new Log())
       {
-        Object retVal = guiController_.Invoke("connectDevice");
-
-        if (retVal.Equals(false)) // Bool.FALSE
+        if (guiController_.Invoke("connectDevice").Equals(false)) // Bool.FALSE
         {
           return false;
         }
@@ -620,9 +614,7 @@ namespace Calterel.Gui.Controller
         guiController_.Invoke("PopulateDeviceInfo", new Object[] { DeviceIdentity });
 
         /* 2nd connect to that device now.*/
-        Object retValue = guiController_.Invoke("connectDevice");
-
-        if (retValue.Equals(false))
+        if (guiController_.Invoke("connectDevice").Equals(false))
           return false;
 
         return true;
@@ -639,9 +631,7 @@ namespace Calterel.Gui.Controller
     {
       using (new Log())
       {
-        string configData = "";
-
-        configData = guiController_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.GetScanConfigInfo", deviceName }) as string;
+        guiController_.Invoke("invokeFwApi", new object[] { "MODULE_SCAN.GetScanConfigInfo", deviceName });
       }
     }
 
@@ -836,8 +826,7 @@ namespace Calterel.Gui.Controller
     private bool OnDependeePropertyChange(string property)
     {
       string strReq = "";
-      Type type = GetType();
-      PropertyInfo property_info = type.GetProperty(property);
+      PropertyInfo property_info = GetType().GetProperty(property);
       if (property_info == null)
       {
         // neither a control of this screen nor a property of this class: nothing to update
@@ -887,9 +876,9 @@ namespace Calterel.Gui.Controller
               }
               else if (childNode.Name.ToString().Equals("populateproperty"))
               {
-                for (XElement properties = childNode.FirstNode as XElement; properties != null; properties = properties.NextNode as XElement)
+                for (XElement property = childNode.FirstNode as XElement; property != null; property = property.NextNode as XElement)
                 {
-                  HandleDynamicDependency(properties);
+                  HandleDynamicDependency(property);
                 }
               }
             }
@@ -1064,20 +1053,20 @@ namespace Calterel.Gui.Controller
     public String PopulatePresetData(string presetData = "")
     {
       String presetName = "Unknown";
-      string isPresetData = "";
+      string presetXml = "";
 
       if (presetData.Length == 0)
       {
-        isPresetData = selectedPresetData;
+        presetXml = selectedPresetData;
       }
       else
       {
-        isPresetData = presetData;
+        presetXml = presetData;
       }
 
       try
       {
-        XDocument document = XDocument.Load(new StringReader(isPresetData));
+        XDocument document = XDocument.Load(new StringReader(presetXml));
 
         if (document != null)
         {
@@ -1102,15 +1091,15 @@ namespace Calterel.Gui.Controller
               {
                 if (configData.Name.ToString() == "ScanConfigData")
                 {
-                  for (XElement properties = configData.FirstNode as XElement;
-                      properties != null; properties = properties.NextNode as XElement)
+                  for (XElement property = configData.FirstNode as XElement;
+                      property != null; property = property.NextNode as XElement)
                   {
-                    XAttribute propertyIdAttribute = properties.Attribute(XName.Get("name"));
+                    XAttribute propertyIdAttribute = property.Attribute(XName.Get("name"));
                     if (propertyIdAttribute != null)
                     {
                       string propertyId = propertyIdAttribute.Value;
                       string screenId = childNode.Name.ToString();
-                      string payload = properties.ToString();
+                      string payload = property.ToString();
 
                       try
                       {

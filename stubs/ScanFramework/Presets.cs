@@ -24,7 +24,7 @@ namespace ScanFramework
       return FindPreset(LoadUser("userpresets.xml", "Presets"), presetId) ?? FindPreset(XElement.Load(DataFile("presets.xml")), presetId);
     }
 
-    /// Preset list (F7): factory presets first, then the user's.
+    /// Preset list: factory presets first, then the user's.
     private string GetPresetInfo()
     {
       XElement factory = XElement.Load(DataFile("presets.xml"));
@@ -58,7 +58,7 @@ namespace ScanFramework
       return "true".Equals((string)preset.Attribute("hasDesktopShortcut"), StringComparison.InvariantCultureIgnoreCase);
     }
 
-    /// Preset data (F9) of "<presetid>..</presetid><isfactory>True|False</isfactory>".
+    /// Preset data of "<presetid>..</presetid><isfactory>True|False</isfactory>".
     private string GetPresetData(XElement request)
     {
       string presetId = Value(request, "presetid");
@@ -84,7 +84,7 @@ namespace ScanFramework
       }
     }
 
-    /// Saves "<presetxml><ID ...>..</ID></presetxml>:<extraData>..</extraData>" (F12) as a user preset;
+    /// Saves "<presetxml><ID ...>..</ID></presetxml>:<extraData>..</extraData>" as a user preset;
     /// a preset saved over another one replaces it, and so does its desktop shortcut, made for the selected scanner.
     private void SavePreset(string payload)
     {
@@ -232,7 +232,7 @@ namespace ScanFramework
       }
     }
 
-    /// Sends the configuration (F1) as MainPage.GetConfiguration.Success, or .Failed without a scanner.
+    /// Sends the configuration as MainPage.GetConfiguration.Success, or .Failed without a scanner.
     private void GetScanConfigInfo()
     {
       if (connected_ == null)
@@ -277,7 +277,7 @@ namespace ScanFramework
       return list.ToString(SaveOptions.DisableFormatting);
     }
 
-    /// Actions (F5) that follow from '<Property name= "x" select="v" />'; the value is remembered.
+    /// Actions that follow from '<Property name= "x" select="v" />'; the value is remembered.
     /// The feeder is offered only on a scanner that has one.
     private string GetDependantActions(string payload)
     {
@@ -297,7 +297,7 @@ namespace ScanFramework
       return WithoutMissingFeeder(actions).ToString(SaveOptions.DisableFormatting);
     }
 
-    /// Late validation (F6) of "<propname>x</propname><propvalue>v</propvalue>" against the current values.
+    /// Late validation of "<propname>x</propname><propvalue>v</propvalue>" against the current values.
     private string LateValidateData(XElement request)
     {
       string name = Value(request, "propname"), value = Value(request, "propvalue");

@@ -55,7 +55,7 @@ namespace ScanFramework
       }
     }
 
-    /// StartScan (F16): pages from the feeder (all sheets, both sides with duplex) or one from the glass.
+    /// StartScan: pages from the feeder (all sheets, both sides with duplex) or one from the glass.
     /// Review scans go to the review job (appended, or inserted before the current page); other scans
     /// collect pages until the job is finished (multi-page files from the glass prompt for another page).
     private void StartScan(XElement request)
@@ -184,7 +184,7 @@ namespace ScanFramework
     }
 
     /// Workflow of a desktop shortcut: connect, apply the preset; WorkFlowPropertySet answers the preset
-    /// (F26) for the review screen, WorkFlowScanWithProp scans and saves.
+    /// for the review screen, WorkFlowScanWithProp scans and saves.
     private void ExecuteWorkFlow(XElement request)
     {
       lastErrorCode_ = 0;
@@ -321,7 +321,7 @@ namespace ScanFramework
       return new double[] { Math.Round((double)item.Attribute("width") / 25.4, 2), Math.Round((double)item.Attribute("height") / 25.4, 2) };
     }
 
-    /// Dimension (F18) of a paper size (as scanned); the preview, as rotated, fits a 214 x 248 frame.
+    /// Dimension of a paper size (as scanned); the preview, as rotated, fits a 214 x 248 frame.
     private static string Dimension(string paperSize, double[] preview = null)
     {
       double[] size = PageSize(paperSize);
@@ -345,7 +345,7 @@ namespace ScanFramework
       return string.Join(",", new double[] { l, t, r, b }.Select(v => Math.Round(v, 2).ToString(inv_)));
     }
 
-    /// Auto-crop (F19): 1 = switch on and answer the detected rectangle, 0 = switch off and answer what
+    /// Auto-crop: 1 = switch on and answer the detected rectangle, 0 = switch off and answer what
     /// detection finds, 2 = switch off on every page. Detection finds the original inside the glass
     /// border of 4 % on every side.
     private string GetAutoCropInfo(XElement request)
@@ -367,7 +367,7 @@ namespace ScanFramework
       return "<croprect>" + rect + "</croprect>";
     }
 
-    /// ApplyImageProcessing (F20): rotation, crop, brightness, contrast of a page; the preview follows
+    /// ApplyImageProcessing: rotation, crop, brightness, contrast of a page; the preview follows
     /// unless it runs in the background.
     private void ApplyImageProcessing(XElement request)
     {
@@ -402,7 +402,7 @@ namespace ScanFramework
       }
     }
 
-    /// Page information (F17) of the current review page.
+    /// Page information of the current review page.
     private string PageInfo()
     {
       XElement info = new XElement("PageInfo", new XElement("totalpagecount", review_.Count));
@@ -447,7 +447,7 @@ namespace ScanFramework
       }
     }
 
-    /// Save settings (F15): stored by SetSaveSettings, else the Scans folder in the user's documents.
+    /// Save settings: stored by SetSaveSettings, else the Scans folder in the user's documents.
     private string GetSaveSettings()
     {
       XElement stored = LoadUser("state.xml", "State").Element("SaveSettings");

@@ -139,7 +139,7 @@ namespace ScanCenter.Tests
             presets.SelectPreset("_PHOTO", true);
             Assert.Equal("_PHOTO", presets.GetCurrentSelectedPreset());
 
-            // PresetSaveDialog result (F12), as SettingsPage.AddPresetToList hands it on
+            // PresetSaveDialog result, as SettingsPage.AddPresetToList hands it on
             string presetXml = "<presetxml><_T0ZGSUNF name=\"Office\" isCurSelected=\"True\" isDefSelected=\"False\" isFactoryDefault=\"False\" hasDesktopShortcut=\"True\" hasPreview=\"False\" icon=\"ICON_DOC\" presetType=\"PDF\">" +
                 "<MainPage><ScanConfigData><Property name= \"colordepth\" select=\"COLORDEPTH_GRAY\" /></ScanConfigData></MainPage></_T0ZGSUNF></presetxml>";
             Assert.Equal("_T0ZGSUNF", presets.AddPreset(presetXml));
