@@ -66,13 +66,13 @@ namespace RedBudWPF.RedBudUI
                 }
             }
 
-            return 0;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         // Handling create UI request
         private int ProcessCreateUiRequest(UICommandInfo commandInfo)
         {
-            int iReturn = -1;
+            int iReturn = RedBudAPIConstants.FAILURE;
             RedbudWindow rbWindow = null;
             try
             {
@@ -130,7 +130,7 @@ namespace RedBudWPF.RedBudUI
                     // Short pause before returning to the caller.
                     System.Threading.Thread.Sleep(50);
 
-                    iReturn = 0;
+                    iReturn = RedBudAPIConstants.SUCCESS;
 
                 }
             }
@@ -147,7 +147,7 @@ namespace RedBudWPF.RedBudUI
             int iReturn;
             RedbudWindow rbWindow;
 
-            iReturn = -1;
+            iReturn = RedBudAPIConstants.FAILURE;
             rbWindow = null;
 
             if (commandInfo != null)
@@ -177,7 +177,7 @@ namespace RedBudWPF.RedBudUI
                         }
                     }), null);
 
-                    iReturn = 0;
+                    iReturn = RedBudAPIConstants.SUCCESS;
                 }
             }
 

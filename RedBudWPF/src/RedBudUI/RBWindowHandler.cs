@@ -86,7 +86,7 @@ namespace RedBudWPF.RedBudUI
             }
         }
 
-        public void ResisterWindow(string sKey, RedbudWindow rbWindow)
+        public void RegisterWindow(string sKey, RedbudWindow rbWindow)
         {
             lock (m_dictLock)
             {

@@ -52,11 +52,11 @@ namespace RedBudWPF.RedBudUI
         {
             if (sender != null)
             {
-                Button lastFocus = sender as Button;
-                int vTag = Convert.ToInt32(lastFocus.Tag);
+                Button button = sender as Button;
+                int vTag = Convert.ToInt32(button.Tag);
                 switch (vTag)
                 {
-                    case 1:
+                    case (int)SettingsButtonTag.SettingsOK:
                         m_okPressed = true;
                         this.Close();
                         break;
@@ -99,7 +99,7 @@ namespace RedBudWPF.RedBudUI
         }
         private void SetAction(string settingStr)
         {
-            string sActionStr = RBGenericUtil.GetActionString(settingStr, (int)m_datastore.GetNodeType(), (RedbudWindow)this);
+            string sActionStr = RBGenericUtil.GetActionString(settingStr, (int)m_datastore.GetNodeType(), this);
             this.TakeAction(sActionStr);
         }
         private bool CreatetListBoxItemvalue(string hexValue)

@@ -251,27 +251,27 @@ namespace RedBudWPF.RedBudUI {
                 RBPrinterSettingsNode settingsDS = (RBPrinterSettingsNode)m_datastore.GetElement(DataElementName.RBSettingsTagName);
                 if (settingsDS != null)
                 {
-                    int isChecked;
-                    isChecked = settingsDS.GetWarningSettings();
-                    SetCheckBoxValue(warningCheckBox, isChecked);
+                    int iSetting;
+                    iSetting = settingsDS.GetWarningSettings();
+                    SetCheckBoxValue(warningCheckBox, iSetting);
 
-                    isChecked = settingsDS.GetSupplySettings();
-                    SetCheckBoxValue(supplyCheckBox, isChecked);
+                    iSetting = settingsDS.GetSupplySettings();
+                    SetCheckBoxValue(supplyCheckBox, iSetting);
 
-                    isChecked = settingsDS.GetCompleteJobSettings();
-                    SetCheckBoxValue(jobCompleteCheckBox, isChecked);
+                    iSetting = settingsDS.GetCompleteJobSettings();
+                    SetCheckBoxValue(jobCompleteCheckBox, iSetting);
 
-                    isChecked = settingsDS.GetShowMaximizedSettings();
-                    SetRadioButtonValue(dlgMinRadio, (isChecked==0)?true:false);
-                    SetRadioButtonValue(dlgMaxRadio, isChecked != 0);
+                    iSetting = settingsDS.GetShowMaximizedSettings();
+                    SetRadioButtonValue(dlgMinRadio, (iSetting==0)?true:false);
+                    SetRadioButtonValue(dlgMaxRadio, iSetting != 0);
 
-                    isChecked = settingsDS.GetAutoCloseSettings();
-                    SetRadioButtonValue(manCloseRadio, (isChecked == -1) ? true : false);
-                    SetRadioButtonValue(autoCloseRadio, isChecked > 0);
-                    if (isChecked > 0)
+                    iSetting = settingsDS.GetAutoCloseSettings();
+                    SetRadioButtonValue(manCloseRadio, (iSetting == -1) ? true : false);
+                    SetRadioButtonValue(autoCloseRadio, iSetting > 0);
+                    if (iSetting > 0)
                     {
-                        afterthirtysecs.IsSelected = (isChecked == 30 ? true : false);
-                        aftertensecs.IsSelected = (isChecked == 10 ? true : false);
+                        afterthirtysecs.IsSelected = (iSetting == 30 ? true : false);
+                        aftertensecs.IsSelected = (iSetting == 10 ? true : false);
                     }
                 }
             }
@@ -355,7 +355,7 @@ namespace RedBudWPF.RedBudUI {
 
                     string devLangIdStr = "";
                     string devLangName = "";
-                    bool doBreak = false;
+                    bool bPrefLangSelected = false;
                     //remove all items from combo
                     if (notfLanguageCombo.HasItems)
                         notfLanguageCombo.Items.Clear();
@@ -367,23 +367,23 @@ namespace RedBudWPF.RedBudUI {
 
                         SetComboBoxItemvalue<string>(notfLanguageCombo, ref devLangName);
 
-                        if (doBreak == false)
+                        if (bPrefLangSelected == false)
                         {
                             if (pfLangId == devLangIdStr)
                             {
                                 notfLanguageCombo.SelectedIndex = i;
-                                doBreak = true;//set above lang as combo selection index, we won't add language item of name prefLangName
+                                bPrefLangSelected = true;//set above lang as combo selection index, we won't add language item of name prefLangName
                             }
                         }
                     }//end iteration of notification language
 
-                    if (doBreak == false)  //language selection index not yet set , need to add this  language item
+                    if (bPrefLangSelected == false)  //language selection index not yet set , need to add this  language item
                     {
                         if (notfLanguageCombo.HasItems == false)
                         {
                             SetComboBoxItemvalue<string>(notfLanguageCombo, ref prefLangName);
                             notfLanguageCombo.SelectedIndex = numOfLang;//preference name of language retrieved from xml corresponds to last index in combo
-                            doBreak = true;
+                            bPrefLangSelected = true;
                         }else
                             notfLanguageCombo.SelectedIndex = 0;
                     }

@@ -85,13 +85,13 @@ namespace RedBudWPF
 
             private void SetAction(string settingStr)
             {
-                nodeType eAction = nodeType.kStatusRootNode;
+                nodeType eParentType = nodeType.kStatusRootNode;
                 if (m_datastore != null)
                 {
-                    eAction = m_datastore.GetNodeType();
+                    eParentType = m_datastore.GetNodeType();
                 }
 
-                string actionStr = RBGenericUtil.GetActionString(settingStr, (int)eAction, this);
+                string actionStr = RBGenericUtil.GetActionString(settingStr, (int)eParentType, this);
 
                 this.TakeAction(actionStr);
             }
@@ -161,7 +161,7 @@ namespace RedBudWPF
 
                 if (!m_bTimerStopped && m_bInterestedNotification && m_iDisplayTime >= 0)
                 {
-                    m_dispatcherTimer.Interval = new TimeSpan(0, 0, (int)m_iDisplayTime);
+                    m_dispatcherTimer.Interval = new TimeSpan(0, 0, m_iDisplayTime);
                     m_dispatcherTimer.Start();
                 }
             }
@@ -186,7 +186,7 @@ namespace RedBudWPF
 
                 if (m_bInterestedNotification && m_iDisplayTime >= 0)
                 {
-                    m_dispatcherTimer.Interval = new TimeSpan(0, 0, (int)m_iDisplayTime);
+                    m_dispatcherTimer.Interval = new TimeSpan(0, 0, m_iDisplayTime);
                     m_dispatcherTimer.Start();
                 }
             }
@@ -240,9 +240,9 @@ namespace RedBudWPF
                             strAboutMenuText = strAboutMenu.Replace("%s", GetVendorName());
                         }
 
-                        NativeDllUtil.ModifyMenuItem(hSysMenu, 8, (RBStatusSysMenuConst.MF_BYPOSITION | RBStatusSysMenuConst.MF_STRING), (uint)(RBStatusSysMenuConst.SystemIdSettingsMenu), m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDSettingsMenuText));
-                        NativeDllUtil.ModifyMenuItem(hSysMenu, 9, (RBStatusSysMenuConst.MF_BYPOSITION | RBStatusSysMenuConst.MF_STRING), (uint)(RBStatusSysMenuConst.SystemIdAboutMenu), strAboutMenuText);
-                        NativeDllUtil.ModifyMenuItem(hSysMenu, 11, (RBStatusSysMenuConst.MF_BYPOSITION | RBStatusSysMenuConst.MF_STRING), (uint)(RBStatusSysMenuConst.SystemIdExitMenu), m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDExitMenuText));
+                        NativeDllUtil.ModifyMenuItem(hSysMenu, 8, (RBStatusSysMenuConst.MF_BYPOSITION | RBStatusSysMenuConst.MF_STRING), RBStatusSysMenuConst.SystemIdSettingsMenu, m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDSettingsMenuText));
+                        NativeDllUtil.ModifyMenuItem(hSysMenu, 9, (RBStatusSysMenuConst.MF_BYPOSITION | RBStatusSysMenuConst.MF_STRING), RBStatusSysMenuConst.SystemIdAboutMenu, strAboutMenuText);
+                        NativeDllUtil.ModifyMenuItem(hSysMenu, 11, (RBStatusSysMenuConst.MF_BYPOSITION | RBStatusSysMenuConst.MF_STRING), RBStatusSysMenuConst.SystemIdExitMenu, m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDExitMenuText));
                     }
                 }
                 catch (System.Exception)
@@ -275,10 +275,10 @@ namespace RedBudWPF
                         // Add a separator
                         NativeDllUtil.InsertMenuItem(hSysMenu, 7, (RBStatusSysMenuConst.MF_SEPARATOR | RBStatusSysMenuConst.MF_BYPOSITION), 0, string.Empty);
 
-                        NativeDllUtil.InsertMenuItem(hSysMenu, 8, (RBStatusSysMenuConst.MF_STRING | RBStatusSysMenuConst.MF_BYPOSITION), (uint)(RBStatusSysMenuConst.SystemIdSettingsMenu), m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDSettingsMenuText));
-                        NativeDllUtil.InsertMenuItem(hSysMenu, 9, (RBStatusSysMenuConst.MF_STRING | RBStatusSysMenuConst.MF_BYPOSITION), (uint)(RBStatusSysMenuConst.SystemIdAboutMenu), strAboutMenuText);
+                        NativeDllUtil.InsertMenuItem(hSysMenu, 8, (RBStatusSysMenuConst.MF_STRING | RBStatusSysMenuConst.MF_BYPOSITION), RBStatusSysMenuConst.SystemIdSettingsMenu, m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDSettingsMenuText));
+                        NativeDllUtil.InsertMenuItem(hSysMenu, 9, (RBStatusSysMenuConst.MF_STRING | RBStatusSysMenuConst.MF_BYPOSITION), RBStatusSysMenuConst.SystemIdAboutMenu, strAboutMenuText);
                         NativeDllUtil.InsertMenuItem(hSysMenu, 10, (RBStatusSysMenuConst.MF_SEPARATOR | RBStatusSysMenuConst.MF_BYPOSITION), 0, string.Empty);
-                        NativeDllUtil.InsertMenuItem(hSysMenu, 11, (RBStatusSysMenuConst.MF_STRING | RBStatusSysMenuConst.MF_BYPOSITION), (uint)(RBStatusSysMenuConst.SystemIdExitMenu), m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDExitMenuText));
+                        NativeDllUtil.InsertMenuItem(hSysMenu, 11, (RBStatusSysMenuConst.MF_STRING | RBStatusSysMenuConst.MF_BYPOSITION), RBStatusSysMenuConst.SystemIdExitMenu, m_rbWindowHandler.GetLocalizedString(RBStatusSysMenuConst.strIDExitMenuText));
 
                         HwndSource src = HwndSource.FromHwnd(hwnd);
                         src.AddHook(new HwndSourceHook(SysMenuWndProc));
@@ -314,13 +314,13 @@ namespace RedBudWPF
                             }
                             settingStr = viewSettings.GetActionXML();
 
-                            nodeType eAction = nodeType.kStatusRootNode;
+                            nodeType eSettingsParentType = nodeType.kStatusRootNode;
                             if (m_datastore != null)
                             {
-                                eAction = m_datastore.GetNodeType();
+                                eSettingsParentType = m_datastore.GetNodeType();
                             }
 
-                            strAction = RBGenericUtil.GetActionString(settingStr, (int)eAction, this);
+                            strAction = RBGenericUtil.GetActionString(settingStr, (int)eSettingsParentType, this);
 
                             TakeAction(strAction);
 
@@ -330,13 +330,13 @@ namespace RedBudWPF
                             // Open the about dialog
                             string aboutStr = RBGenericUtilConst.AboutDlgParam;
 
-                            nodeType eAction2 = nodeType.kStatusRootNode;
+                            nodeType eAboutParentType = nodeType.kStatusRootNode;
                             if (m_datastore != null)
                             {
-                                eAction2 = m_datastore.GetNodeType();
+                                eAboutParentType = m_datastore.GetNodeType();
                             }
 
-                            strAction = RBGenericUtil.GetActionString(aboutStr, (int)eAction2, this);
+                            strAction = RBGenericUtil.GetActionString(aboutStr, (int)eAboutParentType, this);
 
                             TakeAction(strAction);
 
@@ -438,26 +438,26 @@ namespace RedBudWPF
         {
             public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
             {
-                TabItem trans = value as TabItem;
-                int iIdx = trans.TabIndex;
-                string sTmpKey = parameter as string;
+                TabItem tabItem = value as TabItem;
+                int iIdx = tabItem.TabIndex;
+                string sImageKey = parameter as string;
                 int iItemCount = 0;
-                TabControl tabControl = trans.Parent as TabControl;
+                TabControl tabControl = tabItem.Parent as TabControl;
                 if (tabControl != null)
                 {
                     iItemCount = tabControl.Items.Count;
                 }
 
-                if (iIdx == 0 && sTmpKey.Contains("Left"))
+                if (iIdx == 0 && sImageKey.Contains("Left"))
                 {
-                    sTmpKey = "TabIndex" + iIdx + "_" + sTmpKey;
+                    sImageKey = "TabIndex" + iIdx + "_" + sImageKey;
                 }
-                else if (iIdx == (iItemCount - 1) && sTmpKey.Contains("Right"))
+                else if (iIdx == (iItemCount - 1) && sImageKey.Contains("Right"))
                 {
-                    sTmpKey = "TabIndexL" + "_" + sTmpKey;
+                    sImageKey = "TabIndexL" + "_" + sImageKey;
                 }
 
-                BitmapImage imgPtr = (BitmapImage)Application.Current.FindResource(sTmpKey);
+                BitmapImage imgPtr = (BitmapImage)Application.Current.FindResource(sImageKey);
 
                 return imgPtr;
             }
@@ -473,11 +473,11 @@ namespace RedBudWPF
             public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
             {
                 double Width = 0;
-                TabItem trans = value as TabItem;
+                TabItem tabItem = value as TabItem;
 
-                if (trans != null)
+                if (tabItem != null)
                 {
-                    TabControl tabControl = trans.Parent as TabControl;
+                    TabControl tabControl = tabItem.Parent as TabControl;
                     if (tabControl != null)
                     {
                         double dSumWidth = 360;
@@ -488,11 +488,11 @@ namespace RedBudWPF
                         Width = dExtendedW / iItemCount + dPaddingWidth;
                     }
 
-                    AccessText tmp = (AccessText)trans.Header;
-                    if (tmp != null)
+                    AccessText header = (AccessText)tabItem.Header;
+                    if (header != null)
                     {
-                        tmp.MaxWidth = Width;
-                        tmp.HorizontalAlignment = HorizontalAlignment.Center;
+                        header.MaxWidth = Width;
+                        header.HorizontalAlignment = HorizontalAlignment.Center;
                     }
                 }
 
@@ -509,10 +509,10 @@ namespace RedBudWPF
         {
             public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
             {
-                TabControl trans = value as TabControl;
-                if (trans != null)
+                TabControl tabControl = value as TabControl;
+                if (tabControl != null)
                 {
-                    return trans.FlowDirection;
+                    return tabControl.FlowDirection;
                 }
                 else
                 {

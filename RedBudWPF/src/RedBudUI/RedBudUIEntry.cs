@@ -215,8 +215,8 @@ namespace RedBudWPF.RedBudUI
         public static String GetExePrefix()
         {
             String sPrefix = "";
-            String strDllName = Environment.ProcessPath;
-            String sFilename = Path.GetFileName(strDllName);
+            String sExePath = Environment.ProcessPath;
+            String sFilename = Path.GetFileName(sExePath);
             
             String sFilenameUpper = sFilename.ToUpper();
 

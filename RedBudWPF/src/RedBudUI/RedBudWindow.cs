@@ -117,7 +117,7 @@ namespace RedBudWPF.RedBudUI
         {
             if (m_rbWindowHandler != null)
             {
-                m_rbWindowHandler.ResisterWindow(sID, this);
+                m_rbWindowHandler.RegisterWindow(sID, this);
             }
         }
         public void UnRegisterWindow(string sID)

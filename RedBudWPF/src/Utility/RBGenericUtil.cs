@@ -15,7 +15,7 @@ namespace RedBudWPF.Utility
     {
         #region Public static functions
 
-        public static string WrapStringXML(string Id, string wrapper, string attrName = "", string attrVal = "")
+        public static string WrapStringXML(string content, string wrapper, string attrName = "", string attrVal = "")
         {
             string xmlStr = "";
             string attrStr = "";
@@ -28,7 +28,7 @@ namespace RedBudWPF.Utility
             }
 
             xmlStr += "<" + wrapper + attrStr + ">";
-            xmlStr += Id;
+            xmlStr += content;
             xmlStr += "</" + wrapper + ">";
             return xmlStr;
         }

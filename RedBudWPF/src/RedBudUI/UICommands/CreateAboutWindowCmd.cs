@@ -89,7 +89,7 @@ namespace RedBudWPF.RedBudUI.UICommands
 
         public int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler)
         {
-            int nRetVal = -1;
+            int nRetVal = RedBudAPIConstants.FAILURE;
 
             if (cmdInfo != null)
             {
@@ -100,7 +100,7 @@ namespace RedBudWPF.RedBudUI.UICommands
                     wnd.Owner = parent;
                     wnd.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                     cmdInfo.SetRedudWindow(wnd);
-                    nRetVal = 0;
+                    nRetVal = RedBudAPIConstants.SUCCESS;
                 }
             }
             return nRetVal;

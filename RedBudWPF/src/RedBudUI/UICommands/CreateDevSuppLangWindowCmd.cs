@@ -20,21 +20,21 @@ namespace RedBudWPF
                 /// <returns>0 if successful; otherwise, -1</returns>
                 public int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler)
                 {
-                    int iResult = -1;
+                    int iResult = RedBudAPIConstants.FAILURE;
                     if (cmdInfo != null)
                     {
                         IRBDataElement dataStore = cmdInfo.GetDataStore();
                         if (dataStore != null)
                         {
-                            RedbudWindow settingsWide = cmdInfo.GetRedudWindow();
-                            if (settingsWide == null)
+                            RedbudWindow window = cmdInfo.GetRedudWindow();
+                            if (window == null)
                             {
                                 PrinterInfoNode printerInfo = (PrinterInfoNode)dataStore.GetElement(DataElementName.PrinterInfoTagName);
                                 if (printerInfo != null)
                                 {
                                     RedBudDevLanguageWindow rbDialog = new RedBudDevLanguageWindow(wndHandler, printerInfo.GetPrintObjectName());
                                     cmdInfo.SetRedudWindow(rbDialog);
-                                    iResult = 0;
+                                    iResult = RedBudAPIConstants.SUCCESS;
                                 }
                             }
                         }

@@ -11,7 +11,7 @@ namespace RedBudWPF.RedBudUI.UICommands
         public int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler)
         {
             int 
-                 iStatus = -1; 
+                 iStatus = RedBudAPIConstants.FAILURE; 
 
             if (cmdInfo != null)
             {
@@ -32,11 +32,11 @@ namespace RedBudWPF.RedBudUI.UICommands
                         {
                             RedBudSupplyEmailWindow 
                                 emailWindow = new RedBudSupplyEmailWindow(wndHandler, infoNode.GetUniqueID());  
-                            emailWindow.Owner = parentWnd as Window;
+                            emailWindow.Owner = parentWnd;
                             emailWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
                             cmdInfo.SetRedudWindow(emailWindow);
 
-                            iStatus = 0;
+                            iStatus = RedBudAPIConstants.SUCCESS;
                         }
                     }
                 }

@@ -27,9 +27,9 @@ namespace RedBudWPF.RedBudUI.UICommands
                 IRBDataElement element = cmdInfo.GetDataStore();
                 if (element != null)
                 {
-                    RedbudWindow handler = cmdInfo.GetRedudWindow();
+                    RedbudWindow window = cmdInfo.GetRedudWindow();
 
-                    if (handler == null)
+                    if (window == null)
                     {
                         PrinterInfoNode printerInfoNode = (PrinterInfoNode)element.GetElement(DataElementName.PrinterInfoTagName);
 
@@ -60,9 +60,7 @@ namespace RedBudWPF.RedBudUI.UICommands
 
                                 if(jobStatusInfo != null)
                                 {
-                                    String sJobList = String.Empty ;
-
-                                    sJobList = jobStatusInfo.GetJobList() ;
+                                    String sJobList = jobStatusInfo.GetJobList() ;
 
                                     String sOnCloseJobList = RBGenericUtil.OnClosejobList(sJobList);
 

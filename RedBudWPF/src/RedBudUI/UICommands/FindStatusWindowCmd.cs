@@ -54,7 +54,7 @@ namespace RedBudWPF.RedBudUI.UICommands
                     }
                 }
             }
-            return 0;
+            return RedBudAPIConstants.SUCCESS;
         }
         private RedbudWindow GetStatusWindow(RBWindowHandler wndHandler, string sUniqueId, string sPrintObjectName)
         {

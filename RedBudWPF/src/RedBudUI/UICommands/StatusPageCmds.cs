@@ -15,7 +15,7 @@ namespace RedBudWPF.RedBudUI.UICommands {
 
         public int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler)
         {
-            int iError = -1;
+            int iError = RedBudAPIConstants.FAILURE;
 
             if (cmdInfo != null)
             {
@@ -33,7 +33,7 @@ namespace RedBudWPF.RedBudUI.UICommands {
                         IRBVisitor rendererVisitor = new UIRenderer(xamlWriter, window);
                         xmlDS.Accept(rendererVisitor);
                     }
-                    iError = 0;
+                    iError = RedBudAPIConstants.SUCCESS;
                 }
             }
 
@@ -46,7 +46,7 @@ namespace RedBudWPF.RedBudUI.UICommands {
         public CreateSettingsWindowCmd() { }
         public int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler)
         {
-            int iError = -1;
+            int iError = RedBudAPIConstants.FAILURE;
             if (cmdInfo != null)
             {
                 IRBDataElement ds = cmdInfo.GetDataStore();
@@ -62,7 +62,7 @@ namespace RedBudWPF.RedBudUI.UICommands {
                         {
                             RedBudSettingsWindow settingsWindow = new RedBudSettingsWindow(wndHandler, printerDs.GetPrintObjectName());
                             cmdInfo.SetRedudWindow(settingsWindow);
-                            iError = 0;
+                            iError = RedBudAPIConstants.SUCCESS;
                         }
                     }
                 }

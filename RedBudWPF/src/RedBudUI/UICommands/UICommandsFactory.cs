@@ -25,13 +25,13 @@ namespace RedBudWPF
                     SetWindowPositionCmd setWindowPositionCmd = new SetWindowPositionCmd();
                     DisposeWindowCmd disposeWindowCmd = new DisposeWindowCmd();
 
-                    Dictionary<UICommandID, IUICommand> commandsFactory = new Dictionary<UICommandID, IUICommand>()
+                    Dictionary<UICommandID, IUICommand> commands = new Dictionary<UICommandID, IUICommand>()
                     {
                         {UICommandID.UIFindCommand, findStatusWndCmd}, {UICommandID.UICreateCommand, createStatusWindowCmd}, 
                         {UICommandID.UIVisitDataStoreCommand, visitDataStoreCmd}, {UICommandID.UISetWndPositionCommand, setWindowPositionCmd}, 
                         {UICommandID.UIUpdateWindowCommand, updateStatusWindowCmd}, {UICommandID.UIDestroyCommand, disposeWindowCmd}
                     };
-                    return commandsFactory;
+                    return commands;
                 }
 
                 /// <summary>
@@ -48,13 +48,13 @@ namespace RedBudWPF
                     SetWindowPositionCmd setWindowPositionCmd = new SetWindowPositionCmd();
                     UpdateRedbudWindowCmd updateRBWindowCmd = new UpdateRedbudWindowCmd();
 
-                    Dictionary<UICommandID, IUICommand> commandsFactory = new Dictionary<UICommandID, IUICommand>()
+                    Dictionary<UICommandID, IUICommand> commands = new Dictionary<UICommandID, IUICommand>()
                     {
                         {UICommandID.UIFindCommand, findRBWndCmd}, {UICommandID.UICreateCommand, createSettingsWindowCmd}, 
                         {UICommandID.UIVisitDataStoreCommand, visitDataStoreCmd}, {UICommandID.UISetWndPositionCommand, setWindowPositionCmd}, 
                         {UICommandID.UIUpdateWindowCommand, updateRBWindowCmd}
                     };
-                    return commandsFactory;
+                    return commands;
                 }
 
                 /// <summary>
@@ -68,13 +68,13 @@ namespace RedBudWPF
                     VisitDataStoreCmd visitDataStoreCmd = new VisitDataStoreCmd(resManager);
                     UpdateRedbudWindowCmd updateRBWindowCmd = new UpdateRedbudWindowCmd();
 
-                    Dictionary<UICommandID, IUICommand> commandsFactory = new Dictionary<UICommandID, IUICommand>()
+                    Dictionary<UICommandID, IUICommand> commands = new Dictionary<UICommandID, IUICommand>()
                     {
                         {UICommandID.UICreateCommand, createAboutWindowCmd}, 
                         {UICommandID.UIVisitDataStoreCommand, visitDataStoreCmd}, {UICommandID.UIUpdateWindowCommand, updateRBWindowCmd}
                     };
 
-                    return commandsFactory;
+                    return commands;
                 }
 
                 /// <summary>
@@ -91,14 +91,14 @@ namespace RedBudWPF
                     VisitDataStoreCmd visitDataStoreCmd = new VisitDataStoreCmd(resManager);
                     UpdateRedbudWindowCmd updateRBWindowCmd = new UpdateRedbudWindowCmd();
 
-                    Dictionary<UICommandID, IUICommand> commandsFactory = new Dictionary<UICommandID, IUICommand>()
+                    Dictionary<UICommandID, IUICommand> commands = new Dictionary<UICommandID, IUICommand>()
                     {
                         {UICommandID.UIFindCommand, findRBWndCmd}, {UICommandID.UIDestroyCommand, disposeWindowCmd}, 
                         {UICommandID.UICreateCommand, createMessageWindowCmd}, {UICommandID.UISetWndPositionCommand, setWindowPositionCmd}, 
                         {UICommandID.UIVisitDataStoreCommand, visitDataStoreCmd}, {UICommandID.UIUpdateWindowCommand, updateRBWindowCmd}
                     };
 
-                    return commandsFactory;
+                    return commands;
                 }
 
                 /// <summary>
@@ -115,14 +115,14 @@ namespace RedBudWPF
                     VisitDataStoreCmd visitDataStoreCmd = new VisitDataStoreCmd(resManager);
                     UpdateRedbudWindowCmd updateRBWindowCmd = new UpdateRedbudWindowCmd();
 
-                    Dictionary<UICommandID, IUICommand> commandsFactory = new Dictionary<UICommandID, IUICommand>()
+                    Dictionary<UICommandID, IUICommand> commands = new Dictionary<UICommandID, IUICommand>()
                     {
                         {UICommandID.UIFindCommand, findRBWndCmd}, {UICommandID.UIDestroyCommand, disposeWindowCmd}, 
                         {UICommandID.UICreateCommand, createEmailWindowCmd}, {UICommandID.UIVisitDataStoreCommand, visitDataStoreCmd}, 
                         {UICommandID.UIUpdateWindowCommand, updateRBWindowCmd}
                     };
 
-                    return commandsFactory;
+                    return commands;
                 }
 
                 /// <summary>
@@ -139,14 +139,14 @@ namespace RedBudWPF
                     SetWindowPositionCmd setWindowPositionCmd = new SetWindowPositionCmd();
                     UpdateRedbudWindowCmd updateRBWindowCmd = new UpdateRedbudWindowCmd();
 
-                    Dictionary<UICommandID, IUICommand> commandsFactory = new Dictionary<UICommandID, IUICommand>()
+                    Dictionary<UICommandID, IUICommand> commands = new Dictionary<UICommandID, IUICommand>()
                     {
                         {UICommandID.UIFindCommand, findRBWndCmd}, {UICommandID.UICreateCommand, createDevSuppLangWindowCmd}, 
                         {UICommandID.UIVisitDataStoreCommand, visitDataStoreCmd}, {UICommandID.UISetWndPositionCommand, setWindowPositionCmd}, 
                         {UICommandID.UIUpdateWindowCommand, updateRBWindowCmd}
                     };
 
-                    return commandsFactory;
+                    return commands;
                 }
             }
         }

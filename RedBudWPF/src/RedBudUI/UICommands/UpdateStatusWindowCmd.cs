@@ -23,7 +23,7 @@ namespace RedBudWPF
                 /// <returns>0 if successful; otherwise, -1</returns>
                 public int Execute(UICommandInfo cmdInfo, RBWindowHandler wndHandler)
                 {
-                    int iResult = -1;
+                    int iResult = RedBudAPIConstants.FAILURE;
                     if (cmdInfo != null)
                     {
                         IRBDataElement dataStore = cmdInfo.GetDataStore();
@@ -63,7 +63,7 @@ namespace RedBudWPF
                                 statusWnd.SetPriorityTab(windowSettings.GetPriorityTab());
                                 statusWnd.SetRBDialogData(dataStore);
                                 statusWnd.ShowRBDialog(windowSettings.IsWindowMaximized(), cmdInfo.IsTesting());
-                                iResult = 0;
+                                iResult = RedBudAPIConstants.SUCCESS;
                             }
                         }
                     }

@@ -64,8 +64,8 @@ namespace RedBudWPF.RedBudUI
             }
             String CancelText = m_rbWindowHandler.GetLocalizedString(CancelButton.Tag.ToString());
             CancelButton.Content = CancelText;
-            String OKText = m_rbWindowHandler.GetLocalizedString(RetryButton.Tag.ToString());
-            RetryButton.Content = OKText;
+            String RetryText = m_rbWindowHandler.GetLocalizedString(RetryButton.Tag.ToString());
+            RetryButton.Content = RetryText;
         }
         
         // Handler for clicking the Cancel button
