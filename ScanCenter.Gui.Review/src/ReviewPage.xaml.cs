@@ -201,7 +201,7 @@ namespace Calterel.Gui
 
         void sytatiaCropRect_CropRectChanged(object sender, CropRectArgs e)
         {
-            UpdateCropSinner(e.Rect.Left, e.Rect.Top, e.Rect.Right, e.Rect.Bottom);
+            UpdateCropSpinners(e.Rect.Left, e.Rect.Top, e.Rect.Right, e.Rect.Bottom);
         }
 
         void sytatiaCropRect_CropSpinnerInitializerValueChanged(object sender, CropRectArgs e)
@@ -233,7 +233,7 @@ namespace Calterel.Gui
             ExecuteImageEditingOperation(sytatiaCropRect.CurrentPropertyValue);
         }
 
-        public void UpdateCropSinner(decimal left, decimal top, decimal right, decimal bottom)
+        public void UpdateCropSpinners(decimal left, decimal top, decimal right, decimal bottom)
         {
             decimal cropcurrentbottom = new decimal(0);
             decimal cropcurrentright = new decimal(0);
@@ -350,17 +350,17 @@ namespace Calterel.Gui
         {            
             String[] cmdParts = cmdId.Split(Common.CmdContants.cmdSeparator, StringSplitOptions.RemoveEmptyEntries);
 
-            String moduleName = cmdParts.Length > 1 ? cmdParts[1] : "";
-            String emesg = cmdParts.Length > 2 ? cmdParts[2] : "";
-            if (moduleName.Equals("ScanStatus"))
+            String eventCategoryId = cmdParts.Length > 1 ? cmdParts[1] : "";
+            String eventId = cmdParts.Length > 2 ? cmdParts[2] : "";
+            if (eventCategoryId.Equals("ScanStatus"))
             {
-                if (emesg.Equals("PageEnd"))
+                if (eventId.Equals("PageEnd"))
                 {
                     UpdatePageInformation(data, false);
                     ApplyImageAutoCrop(pageNum_);
                 }
-                else if (emesg.Equals("Finished") || emesg.Equals("Cancelled") ||
-                     emesg.Equals("Failed") || emesg.Equals("ErrorFinished"))
+                else if (eventId.Equals("Finished") || eventId.Equals("Cancelled") ||
+                     eventId.Equals("Failed") || eventId.Equals("ErrorFinished"))
                 {
                     EnableScanJobControls(true);
                     EnableContainersControls(true);
@@ -379,7 +379,7 @@ namespace Calterel.Gui
                         }
                     }
                     ApplyImageAutoCrop(pageNum_);                    
-                    if (!emesg.Equals("Failed"))
+                    if (!eventId.Equals("Failed"))
                     {
                         ResetReviewModes();
                     }
@@ -387,12 +387,12 @@ namespace Calterel.Gui
                     container_.ShowTaskBarProgress(false, -1);
                     container_.ShowBusyText(false, "");
                     container_.ShowBusyDialog(false, "");
-                    if (emesg.IndexOf("Finished") >= 0)
+                    if (eventId.IndexOf("Finished") >= 0)
                     {
                         container_.ActivateWindow();
                     }                    
                 }
-                else if (emesg.Equals("Offline"))
+                else if (eventId.Equals("Offline"))
                 {
                     if (dataManager_ != null)
                     {
@@ -400,7 +400,7 @@ namespace Calterel.Gui
                         container_.IsOpaqued = true;
                         Object m = guiController_.Invoke("showMsgBox", "ERRORTITLE_DEVICE_DISCONNECTED", "ERRORSTRING_DEVICE_DISCONNECTED", 53);                       
                         int mVal = Convert.ToInt32(m);
-                        if (mVal == 4)      // OK
+                        if (mVal == 4)      // Retry
                         {
                             container_.ShowBusyDialog(true, "LBL_FILE_GENERIC_WAIT");                                                        
                             SetProperty(screenData_);
@@ -428,9 +428,9 @@ namespace Calterel.Gui
                     }
                 }
             }
-            else if (moduleName.Equals("FileSave"))
+            else if (eventCategoryId.Equals("FileSave"))
             {
-                if (emesg.Equals("End"))
+                if (eventId.Equals("End"))
                 {
                     if (presetType_ != "EMAIL")
                     {
@@ -444,9 +444,9 @@ namespace Calterel.Gui
                     }
                 }
             }
-            else if (moduleName.Equals("Delete"))
+            else if (eventCategoryId.Equals("Delete"))
             {
-                if (emesg.Equals("Success"))
+                if (eventId.Equals("Success"))
                 {
                     // update page number information
                     if (data != null)
@@ -455,36 +455,36 @@ namespace Calterel.Gui
                     }
                 }
             }
-            else if (moduleName.Equals("UpdatePreview"))
+            else if (eventCategoryId.Equals("UpdatePreview"))
             {
                 if (data != null)
                 {
                     UpdatePageInformation(data,true);
                 }
             }
-            else if (moduleName.Equals("Navigate"))
+            else if (eventCategoryId.Equals("Navigate"))
             {
                 if (data != null)
                 {
                     UpdatePageInformation(data,true);
                 }
             }
-            else if (moduleName.Equals("UpdateThumbnailList"))
+            else if (eventCategoryId.Equals("UpdateThumbnailList"))
             {
                 if (data != null)
                 {
                     imageThumbViewer.UpdateThumbnails(data);
                 }
             }
-            else if(moduleName.Equals("EmailScan"))
+            else if(eventCategoryId.Equals("EmailScan"))
             {
-                if(emesg.Equals("Begin"))
+                if(eventId.Equals("Begin"))
                 {
                     container_.ShowBusyDialog(true, "LBL_SEND_EMAIL_WAIT");
                 }
                 else
                 {
-                    if (emesg.Equals("End"))
+                    if (eventId.Equals("End"))
                     {
                      guiController_.Invoke("disableCloseButton", 0);
                      container_.ShowTaskBarProgress(false, -1);
@@ -534,10 +534,10 @@ namespace Calterel.Gui
                 actualImageWidth_ = actualImageHeight_;
                 actualImageHeight_ = temp;
             }
-            double actualPic = actualPrevWidth / actualPrevHeight;
-            double previewAspectRatio = 0.958139534883721; // 206:215
+            double actualAspectRatio = actualPrevWidth / actualPrevHeight;
+            double previewAspectRatio = PrevWidth / PrevHeight;
 
-            if (previewAspectRatio > actualPic)
+            if (previewAspectRatio > actualAspectRatio)
             {
                 relativePrevHeight = PrevHeight;
                 relativePrevWidth = relativePrevHeight * actualPrevWidth / actualPrevHeight;
@@ -603,13 +603,13 @@ namespace Calterel.Gui
                         XElement current = root.FirstNode as XElement;
                         if (current != null)
                         {
-                            XAttribute nameAttr = current.Attribute(XName.Get("Height"));
-                            XAttribute nameAttr2 = current.Attribute(XName.Get("Width"));
+                            XAttribute heightAttr = current.Attribute(XName.Get("Height"));
+                            XAttribute widthAttr = current.Attribute(XName.Get("Width"));
                             XAttribute sytatiaUnit = current.Attribute(XName.Get("Unit"));
                             XAttribute prevWidth = current.Attribute(XName.Get("PrevWidth"));
                             XAttribute prevHeight = current.Attribute(XName.Get("PrevHeight"));
-                            actualImageHeight_ = Convert.ToDouble(nameAttr.Value, System.Globalization.CultureInfo.InvariantCulture);
-                            actualImageWidth_ = Convert.ToDouble(nameAttr2.Value, System.Globalization.CultureInfo.InvariantCulture);
+                            actualImageHeight_ = Convert.ToDouble(heightAttr.Value, System.Globalization.CultureInfo.InvariantCulture);
+                            actualImageWidth_ = Convert.ToDouble(widthAttr.Value, System.Globalization.CultureInfo.InvariantCulture);
                             actualPrevWidth = Convert.ToInt16(prevWidth.Value, System.Globalization.CultureInfo.InvariantCulture);
                             actualPrevHeight = Convert.ToInt16(prevHeight.Value, System.Globalization.CultureInfo.InvariantCulture);
                         }
@@ -624,13 +624,13 @@ namespace Calterel.Gui
 
         private void UpdatePageInformation(String pageXml, bool updateThumbnail = true)
         {
-            String tempImageName = "";
+            String previewImageUri = "";
             String uniquename = "";
             String cropbox = "";
-            bool ignorepreviewFlag = true;
+            bool showPreview = true;
             pageNum_ = 0;
-            double maxCropImageWidth_ = 0;
-            double maxCropImageHeight_ = 0;
+            double maxCropImageWidth = 0;
+            double maxCropImageHeight = 0;
             try
             {
                 XDocument masterData = XDocument.Load(new StringReader(pageXml));
@@ -670,7 +670,7 @@ namespace Calterel.Gui
                                 // reset the relative width and height
                                 relativePrevWidth = PrevWidth;   
                                 relativePrevHeight = PrevHeight;
-                                tempImageName = Common.Property.SytatiaPropertyManager.getUriFromWindowsPath(val);
+                                previewImageUri = Common.Property.SytatiaPropertyManager.getUriFromWindowsPath(val);
                             }
                             else if (name.Equals("uniquename"))
                             {
@@ -678,7 +678,7 @@ namespace Calterel.Gui
                             }
                             else if (name.Equals("ignorepreview"))
                             {
-                                ignorepreviewFlag = !(val.Equals("1"));
+                                showPreview = !(val.Equals("1"));
                             }
                             else if (name.Equals("pagenumber"))
                             {
@@ -752,22 +752,22 @@ namespace Calterel.Gui
                                 {
                                     try
                                     {
-                                        maxCropImageWidth_ = Convert.ToDouble(val, System.Globalization.CultureInfo.InvariantCulture);
+                                        maxCropImageWidth = Convert.ToDouble(val, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     catch (System.FormatException)
                                     {
-                                        maxCropImageWidth_ = 0;
+                                        maxCropImageWidth = 0;
                                     }
                                 }
                                 else if (name.Equals("maxcropheight"))
                                 {
                                     try
                                     {
-                                        maxCropImageHeight_ = Convert.ToDouble(val, System.Globalization.CultureInfo.InvariantCulture);
+                                        maxCropImageHeight = Convert.ToDouble(val, System.Globalization.CultureInfo.InvariantCulture);
                                     }
                                     catch (System.FormatException)
                                     {
-                                        maxCropImageHeight_ = 0;
+                                        maxCropImageHeight = 0;
                                     }
                                 }
                             }
@@ -780,13 +780,13 @@ namespace Calterel.Gui
             {
                 ;
             }
-            if (ignorepreviewFlag)
+            if (showPreview)
             {
-                if (tempImageName.Length > 0)
+                if (previewImageUri.Length > 0)
                 {
-                    SetPreviewImage(tempImageName, uniquename);
+                    SetPreviewImage(previewImageUri, uniquename);
                     sytatiaCropRect.CurrentPropertyValue = cropbox;
-                    sytatiaCropRect.UpdateMaxCrop(maxCropImageWidth_, maxCropImageHeight_);
+                    sytatiaCropRect.UpdateMaxCrop(maxCropImageWidth, maxCropImageHeight);
                 }
                 if (updateThumbnail)
                 {
@@ -877,8 +877,7 @@ namespace Calterel.Gui
                 currentRotation += "</rotation>";
                 currentRotation += "<autocrop>0</autocrop>";
                 
-                String parm = "";
-                sytatiaCropRect.PrevCropDimension = guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.GetPreviousCropDimension", parm) as string;
+                sytatiaCropRect.PrevCropDimension = guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.GetPreviousCropDimension", "") as string;
                 cropdim = sytatiaCropRect.PrevCropDimension.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 
                 String cropdim2 = guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.GetAutoCropInfo", currentRotation) as string;
@@ -891,7 +890,7 @@ namespace Calterel.Gui
             }
             if (cropdim.Length > 0)
             {
-                XDocument masterData = XDocument.Load(new StringReader(cropdim.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                XDocument masterData = XDocument.Load(new StringReader(cropdim));
                 if (masterData != null)
                 {
                     XElement root = masterData.Root;
@@ -938,7 +937,7 @@ namespace Calterel.Gui
                 cropdim = guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.GetAutoCropInfo", currentRotation) as string;
                 if (cropdim.Length > 0)
                 {
-                    XDocument masterData = XDocument.Load(new StringReader(cropdim.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+                    XDocument masterData = XDocument.Load(new StringReader(cropdim));
                     if (masterData != null)
                     {
                         XElement root = masterData.Root;
@@ -971,9 +970,8 @@ namespace Calterel.Gui
                 return;
             }
             guiController_.Invoke("invokeFwApi", "MODULE_SCAN.StartScan", data);
-            Object eVal = guiController_.Invoke("getLastErrorCode");
-            int eVali = Convert.ToInt32(eVal);
-            if (eVali == 0)
+            int errorCode = Convert.ToInt32(guiController_.Invoke("getLastErrorCode"));
+            if (errorCode == 0)
             {
                 EnableScanJobControls(false);
                 EnableImageProcessors(false);
@@ -995,7 +993,7 @@ namespace Calterel.Gui
             }
         }
 
-        void btnReset_Click(object sender, RoutedEventArgs e)
+        void btnCancel_Click(object sender, RoutedEventArgs e)
         {            
             isImagesCancelled_ = false;
             onCancelImages();
@@ -1146,15 +1144,15 @@ namespace Calterel.Gui
             this.EnableNavControls(false);
 
             //init properties here
-            String[] chars = data.Split(new Char[] { '~' });
-            if (chars.Length > 0)
+            String[] parts = data.Split(new Char[] { '~' });
+            if (parts.Length > 0)
             {
-                screenData_ = chars[0];
+                screenData_ = parts[0];
             }
             String xmlString = "";
-            if (chars.Length > 1)
+            if (parts.Length > 1)
             {
-                xmlString = chars[1];
+                xmlString = parts[1];
             }
             String strVal = fromXml(xmlString, "showFileSave");
             isFileSaveLaunchPostScan_ = strVal.Equals("True") ? true : false;
@@ -1164,9 +1162,9 @@ namespace Calterel.Gui
             }
             this.ResetReviewModes();
             enableBrighnessContrast_ = true;
-            if (chars.Length > 2)
+            if (parts.Length > 2)
             {
-                String propertyXml = chars[2];
+                String propertyXml = parts[2];
                 UpdateControlOnProperties(propertyXml);
             }
             EnableImageProcessors(false);
@@ -1346,8 +1344,8 @@ namespace Calterel.Gui
                     try
                     {
                         String strVal = e.EventData;
-                        String[] chars = strVal.Split(new Char[] { ':' });
-                        XDocument masterData = XDocument.Load(new StringReader(chars[0]));
+                        String[] parts = strVal.Split(new Char[] { ':' });
+                        XDocument masterData = XDocument.Load(new StringReader(parts[0]));
                         if (masterData != null)
                         {
                             if (masterData.Root != null)
@@ -1566,7 +1564,7 @@ namespace Calterel.Gui
             {
                 // Save the images
                 container_.ShowBusyDialog(true, "LBL_FILE_SAVING_WAIT");
-                guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.CommitReviewImages", data.ToString());
+                guiController_.Invoke("invokeFwApi", "MODULE_REVIEW.CommitReviewImages", data);
             }
         }
 
