@@ -29,7 +29,7 @@ namespace Calterel.Gui
 
         public SilentPage(IController controller)
         {
-            using (Log logFunc = new Log())
+            using (new Log())
             {
                 InitializeComponent();
                 uicount_ = 0;
@@ -56,10 +56,10 @@ namespace Calterel.Gui
                 // Get Preset shortcut Id
                 //
                 shortcutPresetId_ = guiController_.Invoke("getShortCutPreset") as String;
-                String selectedDstring = "<Device>";
-                selectedDstring += String.Format("<name>{0}</name><ip>{1}</ip>", IconIdPath.EncodeForXml(deviceName_), deviceIp_);
-                selectedDstring += "</Device>";
-                guiController_.Invoke("invokeFwApi", "MODULE_SCAN.SetSelectedDevice", selectedDstring);
+                String selectedDeviceXml = "<Device>";
+                selectedDeviceXml += String.Format("<name>{0}</name><ip>{1}</ip>", IconIdPath.EncodeForXml(deviceName_), deviceIp_);
+                selectedDeviceXml += "</Device>";
+                guiController_.Invoke("invokeFwApi", "MODULE_SCAN.SetSelectedDevice", selectedDeviceXml);
                 
                 String presetInfo = "";
                 presetInfo += String.Format("<{0}>{1}</{0}>", "PresetType", "USER");
@@ -100,9 +100,9 @@ namespace Calterel.Gui
 
         public void OnFrameworkCallback(String cmdId, String data)
         {
-	        String[] result = cmdId.Split(CmdContants.cmdSeparator, StringSplitOptions.RemoveEmptyEntries);
-	        String eventCategoryId = (result.Length > 1 ? result[1] : "");
-	        String eventId = (result.Length > 2 ? result[2] : "");
+	        String[] cmdParts = cmdId.Split(CmdContants.cmdSeparator, StringSplitOptions.RemoveEmptyEntries);
+	        String eventCategoryId = (cmdParts.Length > 1 ? cmdParts[1] : "");
+	        String eventId = (cmdParts.Length > 2 ? cmdParts[2] : "");
 
 	        // get the event the device generated
 	        //
@@ -208,17 +208,17 @@ namespace Calterel.Gui
  		        if (docConfig != null)
 		        {
 			        //get the root element
-                    XElement elem = (XElement)docConfig.Root;
-                    XPathNavigator nv = elem.CreateNavigator();
+                    XElement elem = docConfig.Root;
+                    XPathNavigator navigator = elem.CreateNavigator();
 
 			        //extract the preset properties query and icons data
-                    XPathNavigator wfd = nv.SelectSingleNode("//WorkFlowResult/PresetData");
-			        if(wfd != null)
-                        presetData = wfd.OuterXml;
+                    XPathNavigator presetDataNode = navigator.SelectSingleNode("//WorkFlowResult/PresetData");
+			        if(presetDataNode != null)
+                        presetData = presetDataNode.OuterXml;
         			
-                    XPathNavigator iconPath = nv.SelectSingleNode("//WorkFlowResult/icons");
-			        if(iconPath != null)
-                        presetIconData = iconPath.OuterXml;
+                    XPathNavigator iconsNode = navigator.SelectSingleNode("//WorkFlowResult/icons");
+			        if(iconsNode != null)
+                        presetIconData = iconsNode.OuterXml;
 		        }
 	        }
 	        catch (Exception)
@@ -363,8 +363,7 @@ namespace Calterel.Gui
             guiController_.Invoke("invokeFwApi", "MODULE_SCAN.StartScan", data);
 
             // check the error code
-            Object obj = guiController_.Invoke("getLastErrorCode");
-            int err = Convert.ToInt32(obj);
+            int err = Convert.ToInt32(guiController_.Invoke("getLastErrorCode"));
             if (err == 0)
             {
                 // disable the close button until we finished our work
