@@ -824,7 +824,7 @@ namespace Calterel.Gui
             {
                 while (true)
                 {
-                    activityStack_.Pop().OnScreenDestroy();					
+                    activityStack_.Pop().OnScreenDestroy();
                 }
             }
             catch (Exception)
