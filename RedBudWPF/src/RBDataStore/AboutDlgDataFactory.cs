@@ -10,7 +10,7 @@ namespace RedBudWPF.RBDataStore
         //////////////////////////////
         public IRBDataElement Parse(XmlNode dataNode)
         {
-            IRBDataElement pDLLData = null;
+            IRBDataElement aboutNode = null;
 
             if (dataNode != null)
             {
@@ -45,14 +45,14 @@ namespace RedBudWPF.RBDataStore
                         sCopyright = eleNode.InnerText;
                     }
 
-                    pDLLData = (IRBDataElement)new RBAboutDataNode(sDlgTitle, sAppName, sVersion, sCopyright);
+                    aboutNode = new RBAboutDataNode(sDlgTitle, sAppName, sVersion, sCopyright);
                 }
                 catch (Exception)
                 {
                 }
             }
 
-            return pDLLData;
+            return aboutNode;
         }
     }
 }

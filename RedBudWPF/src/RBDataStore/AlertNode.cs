@@ -45,7 +45,7 @@ namespace RedBudWPF.RBDataStore
 
         public override int Accept(IRBVisitor visitor)
         {
-            Int32 nRetVal = -1;
+            Int32 nRetVal = RedBudAPIConstants.FAILURE;
             if (visitor != null)
             {
                 nRetVal = visitor.ProcessAlertNode(this);

@@ -6,14 +6,14 @@ namespace RedBudWPF.RBDataStore
 {
     class ButtonRootNode : CompositeNode
     {
-        public ButtonRootNode (string sID, string sDesc, Dictionary<string, IRBDataElement> alertList) :
-            base (sID, sDesc, nodeType.kSupplyButtonRootNode, alertList)
+        public ButtonRootNode (string sID, string sDesc, Dictionary<string, IRBDataElement> buttonList) :
+            base (sID, sDesc, nodeType.kSupplyButtonRootNode, buttonList)
         { }
 
         public override int Accept (IRBVisitor visitor)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (visitor != null)
             {

@@ -16,12 +16,11 @@ namespace RedBudWPF.RBDataStore
         }
         protected virtual CompositeNode CreateNodeObject(string sID, string sDesc, Dictionary<string, IRBDataElement> elementList)
         {
-            CompositeNode alertElem = new CompositeNode(sID, sDesc, m_nodeType, elementList);
-            return alertElem;
+            return new CompositeNode(sID, sDesc, m_nodeType, elementList);
         }
         public IRBDataElement Parse(XmlNode dataNode)
         {
-            CompositeNode alertElem = null;
+            CompositeNode compositeNode = null;
             if (dataNode != null)
             {
                 try
@@ -30,8 +29,8 @@ namespace RedBudWPF.RBDataStore
                     Dictionary<string, IRBDataElement> elementList = new Dictionary<string, IRBDataElement>();
                     foreach (KeyValuePair<string, IDataFactory> element in m_parserFactory)
                     {
-                        string desc = "descendant::" + element.Key;
-                        XmlNode child = dataNode.SelectSingleNode(desc);
+                        string xpath = "descendant::" + element.Key;
+                        XmlNode child = dataNode.SelectSingleNode(xpath);
                         if (child != null)
                         {
                             IDataFactory fact = element.Value;
@@ -45,13 +44,13 @@ namespace RedBudWPF.RBDataStore
                             }
                         }
                     }
-                    alertElem = this.CreateNodeObject(sDesc, sDesc, elementList);
+                    compositeNode = this.CreateNodeObject(sDesc, sDesc, elementList);
                 }
                 catch (System.Exception)
                 {
                 }
             }
-            return alertElem;
+            return compositeNode;
         }
     }
 
@@ -61,8 +60,7 @@ namespace RedBudWPF.RBDataStore
 
         protected override CompositeNode CreateNodeObject(string sID, string sDesc, Dictionary<string, IRBDataElement> elementList)
         {
-            SupplyStatus supplyElem = new SupplyStatus(sID, sDesc, elementList);
-            return supplyElem;
+            return new SupplyStatus(sID, sDesc, elementList);
         }
     }
 
@@ -71,8 +69,7 @@ namespace RedBudWPF.RBDataStore
         public DeviceSatusDataFactory(Dictionary<string, IDataFactory> parserFactory) : base(nodeType.kAlertWrnRootNode, parserFactory) { }
         protected override CompositeNode CreateNodeObject(string sID, string sDesc, Dictionary<string, IRBDataElement> elementList)
         {
-            DeviceStatus devStatusElem = new DeviceStatus(sID, sDesc, elementList);
-            return devStatusElem;
+            return new DeviceStatus(sID, sDesc, elementList);
         }
     }
 }

@@ -7,8 +7,8 @@ namespace RedBudWPF.RBDataStore
 {
     class InkRootNode : CompositeNode
     {
-        public InkRootNode(String sID, string sDesc, Dictionary<String, IRBDataElement> alertList)
-            : base(sID, sDesc, nodeType.kSupplyInkRootNode, alertList)
+        public InkRootNode(String sID, string sDesc, Dictionary<String, IRBDataElement> inkList)
+            : base(sID, sDesc, nodeType.kSupplyInkRootNode, inkList)
         {
         }
         public  override int Accept(IRBVisitor visitor)

@@ -9,7 +9,7 @@ namespace RedBudWPF.RBDataStore
 
         public IRBDataElement Parse(XmlNode dataNode)
         {
-            RBDevSuppLangNode Node = null;
+            RBDevSuppLangNode langNode = null;
             XmlAttributeCollection attrs = null;
             if (dataNode != null)
             {
@@ -29,13 +29,13 @@ namespace RedBudWPF.RBDataStore
                             }
                         }
                     }
-                    Node = new RBDevSuppLangNode(printobj);
+                    langNode = new RBDevSuppLangNode(printobj);
 
                     XmlNode LangIds = dataNode.SelectSingleNode("descendant::LanguageIds");
                     XmlNodeList nodes = LangIds.ChildNodes;
-                    String Id = "";
-                    String Val = "";
-                    XmlNode id = null;
+                    String sLangId = "";
+                    String sLangName = "";
+                    XmlNode idAttr = null;
 
                     if (nodes != null)
                     {
@@ -44,13 +44,13 @@ namespace RedBudWPF.RBDataStore
                             attrs = node.Attributes;
                             if (attrs != null)
                             {
-                                id = attrs.GetNamedItem("id");
-                                if (id != null)
+                                idAttr = attrs.GetNamedItem("id");
+                                if (idAttr != null)
                                 {
-                                    Id = id.InnerText;
-                                    Val = node.InnerText;
+                                    sLangId = idAttr.InnerText;
+                                    sLangName = node.InnerText;
 
-                                    Node.SetDevLangId(Id, Val);
+                                    langNode.SetDevLangId(sLangId, sLangName);
                                 }
                             }
                         }
@@ -58,7 +58,7 @@ namespace RedBudWPF.RBDataStore
                 }
                 catch (Exception e){}
             }
-            return Node;
+            return langNode;
         }
         #endregion
     }

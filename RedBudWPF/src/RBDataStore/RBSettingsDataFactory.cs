@@ -16,12 +16,12 @@ namespace RedBudWPF.RBDataStore
                 try
                 {
                     string
-                        printerId = "",
+                        printerName = "",
                         warnSettings = "",
                         supplySettings = "",
                         jobCompleteSettings = "",
                         showMaximizedSettings = "",
-                        bAutoCloseSettings = "";
+                        sAutoCloseSettings = "";
 
                     XmlAttributeCollection
                         attribCollection = null;
@@ -35,9 +35,9 @@ namespace RedBudWPF.RBDataStore
                         if (attribCollection != null)
                         {
                             XmlNode
-                                prntIdNode = attribCollection.GetNamedItem("printer");
-                            if (prntIdNode != null)
-                                printerId = prntIdNode.Value;
+                                printerNameAttr = attribCollection.GetNamedItem("printer");
+                            if (printerNameAttr != null)
+                                printerName = printerNameAttr.Value;
                         }
 
                         XmlNode
@@ -68,21 +68,21 @@ namespace RedBudWPF.RBDataStore
                             CloseChkNode = settingsNodes.SelectSingleNode("descendant::AutoClose");
 
                         if (CloseChkNode != null)
-                            bAutoCloseSettings = CloseChkNode.InnerText;
+                            sAutoCloseSettings = CloseChkNode.InnerText;
                     }
-                    settingsNode = new RBPrinterSettingsNode (printerId);
+                    settingsNode = new RBPrinterSettingsNode (printerName);
                     settingsNode.SetWarningSettings(warnSettings);
                     settingsNode.SetCompleteJobSettings(jobCompleteSettings);
                     settingsNode.SetSupplySettings(supplySettings);
-                    settingsNode.SetAutoCloseSettings(bAutoCloseSettings);
+                    settingsNode.SetAutoCloseSettings(sAutoCloseSettings);
                     settingsNode.SetShowMaximizedSettings(showMaximizedSettings);
 
                     XmlNode
                         deviceSettingsNode = dataNode.SelectSingleNode("descendant::DeviceSettings");
 
                     string
-                       sPrefLanguage = "",
-                       sLanguageId = "";
+                       sLanguageId = "",
+                       sLanguageName = "";
 
                     if (deviceSettingsNode != null)
                     {
@@ -104,12 +104,12 @@ namespace RedBudWPF.RBDataStore
                                         langIdNode = attribCollection.GetNamedItem("id");
                                     if (langIdNode != null)
                                     {
-                                        sPrefLanguage = langIdNode.InnerText;
-                                        sLanguageId = cPrefLanguageNode.InnerText;
+                                        sLanguageId = langIdNode.InnerText;
+                                        sLanguageName = cPrefLanguageNode.InnerText;
                                     }
                                 }
                             }
-                            settingsNode.SetPrefLanguage(sPrefLanguage, sLanguageId);
+                            settingsNode.SetPrefLanguage(sLanguageId, sLanguageName);
 
                             XmlNode
                                 cLangListNode = cLanguageSettingsNode.SelectSingleNode("descendant::LanguageIds");
@@ -132,9 +132,9 @@ namespace RedBudWPF.RBDataStore
                                                     attrNode = attribCollection.GetNamedItem("id");
                                                 if (attrNode != null)
                                                 {
-                                                    sPrefLanguage = attrNode.InnerText;
-                                                    sLanguageId = langIdNode.InnerText;
-                                                    settingsNode.SetDevLangId(sPrefLanguage, sLanguageId);
+                                                    sLanguageId = attrNode.InnerText;
+                                                    sLanguageName = langIdNode.InnerText;
+                                                    settingsNode.SetDevLangId(sLanguageId, sLanguageName);
                                                 }
                                             }
                                         }

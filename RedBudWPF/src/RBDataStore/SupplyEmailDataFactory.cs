@@ -18,20 +18,20 @@ namespace RedBudWPF.RBDataStore
                     String strEmail = "";
                     String strSubject = "";
                     String strBody = "";
-                    XmlNode someNode = dataNode.SelectSingleNode("descendant::EmailAddress");
-                    if(someNode!= null)
+                    XmlNode emailAddressNode = dataNode.SelectSingleNode("descendant::EmailAddress");
+                    if(emailAddressNode!= null)
                     {
-                        strEmail = someNode.InnerText;
+                        strEmail = emailAddressNode.InnerText;
                     }
-                    XmlNode someNode1 = dataNode.SelectSingleNode("descendant::EmailSubject");
-                    if (someNode1 != null)
+                    XmlNode emailSubjectNode = dataNode.SelectSingleNode("descendant::EmailSubject");
+                    if (emailSubjectNode != null)
                     {
-                        strSubject = someNode1.InnerText;
+                        strSubject = emailSubjectNode.InnerText;
                     }
-                    XmlNode someNode2 = dataNode.SelectSingleNode("descendant::EmailBody");
-                    if (someNode2 != null)
+                    XmlNode emailBodyNode = dataNode.SelectSingleNode("descendant::EmailBody");
+                    if (emailBodyNode != null)
                     {
-                        strBody = someNode2.InnerText;
+                        strBody = emailBodyNode.InnerText;
                     }
                     node = new SupplyEmailNode(strEmail, strSubject, strBody);
                 }

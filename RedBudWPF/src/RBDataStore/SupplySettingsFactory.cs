@@ -30,14 +30,14 @@ namespace RedBudWPF.RBDataStore
                             }
                             string id = "", visibility = "", sActionType = "";
                             string sActionName = "", sActionParam = "";
-                            string sparam = "", sdesc = "";
+                            string sAdditionalParam = "", sdesc = "";
                             XmlAttributeCollection attributes = child.Attributes;
                             if (attributes != null)
                             {
-                                XmlNode xmlAction = attributes.GetNamedItem("id");
-                                if (xmlAction != null)
+                                XmlNode xmlId = attributes.GetNamedItem("id");
+                                if (xmlId != null)
                                 {
-                                    id = xmlAction.Value;
+                                    id = xmlId.Value;
                                 }
                                 XmlNode xmlVisAttr = attributes.GetNamedItem("visibility");
                                 if (xmlVisAttr != null)
@@ -60,20 +60,20 @@ namespace RedBudWPF.RBDataStore
                             {
                                 sdesc = xmlDesc.InnerText;
                             }
-                            XmlNodeList children1 = child.SelectNodes("descendant::ActionParam");
-                            if ((children1 != null) && children1.Count>0)
+                            XmlNodeList actionParamNodes = child.SelectNodes("descendant::ActionParam");
+                            if ((actionParamNodes != null) && actionParamNodes.Count>0)
                             {
-                                sActionParam = children1.Item(0).InnerText;
+                                sActionParam = actionParamNodes.Item(0).InnerText;
                                 int index = 0;
-                                foreach (XmlNode child1 in children1)
+                                foreach (XmlNode actionParamNode in actionParamNodes)
                                 {
-                                    sparam = sparam + child1.InnerText;
+                                    sAdditionalParam = sAdditionalParam + actionParamNode.InnerText;
                                     index++;
-                                    if(index < children1.Count)
-                                        sparam = sparam +";";
+                                    if(index < actionParamNodes.Count)
+                                        sAdditionalParam = sAdditionalParam +";";
                                 }
                             }
-                            ButtonNode childNode = new ButtonNode(id, visibility, sActionType, sActionName, sdesc, sActionParam, sparam);
+                            ButtonNode childNode = new ButtonNode(id, visibility, sActionType, sActionName, sdesc, sActionParam, sAdditionalParam);
                             elementList.Add(id, childNode);
                         }
                     }

@@ -25,7 +25,7 @@ namespace RedBudWPF.RBDataStore
                 {
                     String sTagName = dataNode.Name;
 
-                    Dictionary<String, IRBDataElement> alertList =
+                    Dictionary<String, IRBDataElement> warningList =
                                 new Dictionary<String, IRBDataElement>();
 
                     // There are potentially multiple warnings under the
@@ -41,7 +41,7 @@ namespace RedBudWPF.RBDataStore
                         {
                             String sID = "";
                             String sData = "";
-                            String sIDKey = "";
+                            String sTextNode = "";
                             String sInkList = "";
                             String sType = "";
 
@@ -70,7 +70,7 @@ namespace RedBudWPF.RBDataStore
                                 XmlNode warnTextNode = attrCollection.GetNamedItem("textNode");
                                 if (warnTextNode != null)
                                 {
-                                    sIDKey = warnTextNode.Value;
+                                    sTextNode = warnTextNode.Value;
                                 }
 
                             }
@@ -78,22 +78,22 @@ namespace RedBudWPF.RBDataStore
                             sData = warnNode.InnerText;
 
                             WarningNode node =
-                                new WarningNode(sID, sType, sData, sIDKey);
+                                new WarningNode(sID, sType, sData, sTextNode);
 
                             node.SetInkList(sInkList);
                             
                             ++iNodeIndex;                            
                             String sKey = sID + iNodeIndex;
-                            while (alertList.ContainsKey(sKey))
+                            while (warningList.ContainsKey(sKey))
                             {
                                 // id + index can repeat an earlier key ("1" + 11, "11" + 1): keep this warning too
                                 sKey += "_";
                             }
-                            alertList.Add(sKey, node);
+                            warningList.Add(sKey, node);
                         }
                     }
 
-                    WarningStatusNode = new WarningRootNode(sTagName, "", alertList);
+                    WarningStatusNode = new WarningRootNode(sTagName, "", warningList);
                 }
                 catch (Exception)
                 {

@@ -5,14 +5,14 @@ namespace RedBudWPF.RBDataStore
 {
     class WarningRootNode : CompositeNode
     {
-        public WarningRootNode(string sID, string sDesc, Dictionary<string, IRBDataElement> alertList)
-            : base(sID, sDesc, nodeType.kWarningRootNode, alertList)
+        public WarningRootNode(string sID, string sDesc, Dictionary<string, IRBDataElement> warningList)
+            : base(sID, sDesc, nodeType.kWarningRootNode, warningList)
         {
         }
 
         public override int Accept(IRBVisitor visitor)
         {
-            int result = -1;
+            int result = RedBudAPIConstants.FAILURE;
             if (null != visitor)
             {
                 result = visitor.ProcessWarnRootNode(this);

@@ -9,7 +9,7 @@ namespace RedBudWPF.RBDataStore
     {
         public IRBDataElement Parse(XmlNode dataNode)
         {
-            WindowSettingsNode compNodeData = null;
+            WindowSettingsNode windowSettingsNode = null;
             if (null != dataNode)
             {
                 String nodeName = dataNode.Name;
@@ -87,23 +87,23 @@ namespace RedBudWPF.RBDataStore
                     }
 
                     // 1 node
-                    compNodeData = new WindowSettingsNode(nodeName, "");
-                    compNodeData.SetDisplayName(sDisplayName);
-                    compNodeData.SetPriorityTab(sPriorityTab);
-                    compNodeData.SetInterestedNotification(sInterestedNotification);
-                    compNodeData.SetDisposeWndFlag(sDisposeWindow);
-                    compNodeData.SetDisplayTime(sDisplayTime);
-                    compNodeData.SetShowMaximize(sShowMaximized);
-                    compNodeData.SetLanguage(sLanguage);
-                    compNodeData.SetDialogPosition(sDialogPosition);
-                    compNodeData.SetRTLFlag(sRTLflag);
-                    compNodeData.SetParentType(sparentTypeId);                    
+                    windowSettingsNode = new WindowSettingsNode(nodeName, "");
+                    windowSettingsNode.SetDisplayName(sDisplayName);
+                    windowSettingsNode.SetPriorityTab(sPriorityTab);
+                    windowSettingsNode.SetInterestedNotification(sInterestedNotification);
+                    windowSettingsNode.SetDisposeWndFlag(sDisposeWindow);
+                    windowSettingsNode.SetDisplayTime(sDisplayTime);
+                    windowSettingsNode.SetShowMaximize(sShowMaximized);
+                    windowSettingsNode.SetLanguage(sLanguage);
+                    windowSettingsNode.SetDialogPosition(sDialogPosition);
+                    windowSettingsNode.SetRTLFlag(sRTLflag);
+                    windowSettingsNode.SetParentType(sparentTypeId);                    
                 }
                 catch (Exception )
                 {
                 }
             }
-            return compNodeData;
+            return windowSettingsNode;
         }
     }
 }

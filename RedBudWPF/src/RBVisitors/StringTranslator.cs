@@ -48,8 +48,7 @@ namespace RedBudWPF.RBVisitors
 
         public  int ProcessStatusRootNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -58,8 +57,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessSettingsRootNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -85,10 +83,10 @@ namespace RedBudWPF.RBVisitors
                             devStatus.EnableHotkey(locStr.GetHotKey());
                         }
                     }
-                    LocalizedString locStr1 = m_RBResManager.GetLocalizedStringObject("idDeviceTabTitle");
-                    if (locStr1 != null)
+                    LocalizedString titleStr = m_RBResManager.GetLocalizedStringObject("idDeviceTabTitle");
+                    if (titleStr != null)
                     {
-                        devStatus.SetDescription(locStr1.GetStringText());
+                        devStatus.SetDescription(titleStr.GetStringText());
                     }
                     ret = RedBudAPIConstants.SUCCESS;
                 }
@@ -102,8 +100,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessAlertRootNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -197,8 +194,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessWarnRootNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -292,10 +288,10 @@ namespace RedBudWPF.RBVisitors
                             supplyStatus.EnableHotkey(locStr.GetHotKey());
                         }
                     }
-                    LocalizedString locStr1 = m_RBResManager.GetLocalizedStringObject("idSupplyTabTitle");
-                    if (locStr1 != null)
+                    LocalizedString titleStr = m_RBResManager.GetLocalizedStringObject("idSupplyTabTitle");
+                    if (titleStr != null)
                     {
-                        supplyStatus.SetDescription(locStr1.GetStringText());
+                        supplyStatus.SetDescription(titleStr.GetStringText());
                     }
                     ret = RedBudAPIConstants.SUCCESS;
                 }
@@ -309,8 +305,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessSupplyInkRootNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -335,10 +330,10 @@ namespace RedBudWPF.RBVisitors
                     string sStatus = "";
                     if(inknode.GetInkStatus() == RedBudAPIConstants.NODATA_INT)
                     {
-                        LocalizedString locStr1 = m_RBResManager.GetLocalizedStringObject("unknown");
-                        if (locStr1 != null)
+                        LocalizedString unknownStr = m_RBResManager.GetLocalizedStringObject("unknown");
+                        if (unknownStr != null)
                         {
-                            sStatus = inknode.GetName() + " " +locStr1.GetStringText();
+                            sStatus = inknode.GetName() + " " +unknownStr.GetStringText();
                         }
                     }
                     else
@@ -372,8 +367,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessSupplyButtonRootNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -410,8 +404,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessSupplyAlertNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -420,8 +413,7 @@ namespace RedBudWPF.RBVisitors
 
         public int ProcessSupplyWarnNode(IRBDataElement element)
         {
-            int ret = RedBudAPIConstants.SUCCESS;
-            return ret;
+            return RedBudAPIConstants.SUCCESS;
         }
 
         #endregion
@@ -445,15 +437,15 @@ namespace RedBudWPF.RBVisitors
                             jobStatus.EnableHotkey(locStr.GetHotKey());
                         }
                     }
-                    LocalizedString locStr1 = m_RBResManager.GetLocalizedStringObject("idJobTabTitle");
-                    if (locStr1 != null)
+                    LocalizedString titleStr = m_RBResManager.GetLocalizedStringObject("idJobTabTitle");
+                    if (titleStr != null)
                     {
-                        jobStatus.SetDescription(locStr1.GetStringText());
+                        jobStatus.SetDescription(titleStr.GetStringText());
                     }
-                    LocalizedString locStr2 = m_RBResManager.GetLocalizedStringObject("summaryJobTable");
-                    if (locStr2 != null)
+                    LocalizedString jobTableStr = m_RBResManager.GetLocalizedStringObject("summaryJobTable");
+                    if (jobTableStr != null)
                     {
-                        jobStatus.SetJobTableDescription(locStr2.GetStringText());
+                        jobStatus.SetJobTableDescription(jobTableStr.GetStringText());
                     }
 
                     ret = RedBudAPIConstants.SUCCESS;
@@ -483,10 +475,10 @@ namespace RedBudWPF.RBVisitors
                         jobnode.SetLocalizedJobStatus(locStr.GetStringText());
                     }
 
-                    LocalizedString locStr1 = m_RBResManager.GetLocalizedStringObject("document");
-                    if (locStr1 != null)
+                    LocalizedString documentStr = m_RBResManager.GetLocalizedStringObject("document");
+                    if (documentStr != null)
                     {
-                        jobnode.SetIconDesc(locStr1.GetStringText());
+                        jobnode.SetIconDesc(documentStr.GetStringText());
                     }
 
                     ret = RedBudAPIConstants.SUCCESS;

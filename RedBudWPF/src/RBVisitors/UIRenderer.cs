@@ -43,15 +43,15 @@ namespace RedBudWPF.RBVisitors
         }
 
         public int ProcessStatusRootNode (IRBDataElement element)
-        { return (0); }
+        { return (RedBudAPIConstants.SUCCESS); }
 
         public int ProcessSettingsRootNode (IRBDataElement element)
-        { return (0); }
+        { return (RedBudAPIConstants.SUCCESS); }
 
         public int ProcessAlertWarnRootNode (IRBDataElement element)
         {
             int
-               iStatus = -1;
+               iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kAlertWrnRootNode) == true)
             {
@@ -64,12 +64,12 @@ namespace RedBudWPF.RBVisitors
         }
 
         public int ProcessAlertRootNode (IRBDataElement element)
-        { return (0); }
+        { return (RedBudAPIConstants.SUCCESS); }
 
         public int ProcessAlertNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kAlertNode) == true)
             {
@@ -82,12 +82,12 @@ namespace RedBudWPF.RBVisitors
         }
 
         public int ProcessWarnRootNode (IRBDataElement element)
-        { return (0); }
+        { return (RedBudAPIConstants.SUCCESS); }
 
         public int ProcessWarnNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kWarningNode) == true)
             {
@@ -101,7 +101,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessSupplyRootNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kSupplyRootNode) == true)
             {
@@ -113,12 +113,12 @@ namespace RedBudWPF.RBVisitors
         }
 
         public int ProcessSupplyInkRootNode (IRBDataElement element)
-        { return (0); }
+        { return (RedBudAPIConstants.SUCCESS); }
 
         public int ProcessSupplyInkNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kSupplyInkNode) == true)
             {
@@ -132,7 +132,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessSupplyButtonRootNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kSupplyButtonRootNode) == true)
             {
@@ -146,7 +146,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessSupplyButtonNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kSupplyButtonNode) == true)
             {
@@ -160,7 +160,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessSupplyAlertNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kSupplyAlertNode) == true)
             {
@@ -174,7 +174,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessSupplyWarnNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kSupplyWarningNode) == true)
             {
@@ -188,7 +188,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessJobRootNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kJobRootNode) == true)
             {
@@ -203,7 +203,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessJobNode (IRBDataElement element)
         {
             int
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
 
             if (m_rendererDict.ContainsKey (nodeType.kJobNode) == true)
             {
@@ -216,12 +216,12 @@ namespace RedBudWPF.RBVisitors
         }
 
         public int ProcessDlgInfoNode (IRBDataElement element)
-        { return 0; }
+        { return RedBudAPIConstants.SUCCESS; }
 
         public int ProcessCommFailAlertNode (IRBDataElement element)
         {
             int 
-                iStatus = -1;
+                iStatus = RedBudAPIConstants.FAILURE;
             if (m_rendererDict.ContainsKey(nodeType.kCommFailAlert) == true)
             {
                 IRBRenderer 
@@ -234,7 +234,7 @@ namespace RedBudWPF.RBVisitors
         public int ProcessDrawing (IRBDataElement element)
         {
             int
-                iStatus = (m_share.TabDict.Count > 0) ? 0 : -1;
+                iStatus = (m_share.TabDict.Count > 0) ? RedBudAPIConstants.SUCCESS : RedBudAPIConstants.FAILURE;
 
             foreach (KeyValuePair<nodeType, RBUIWriter.RBUIControlProperties.RBUITabItemProp> kvp in m_share.TabDict)
             {

@@ -46,11 +46,11 @@ namespace RedBudWPF.UIWriter
 
         public int Flush()
         {
-            int nRetVal = -1;
+            int nRetVal = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (null != m_statusWindow)
             {
                 m_statusWindow.FlushWindow();
-                nRetVal = 0;
+                nRetVal = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
             }
 
             return nRetVal;
@@ -58,7 +58,7 @@ namespace RedBudWPF.UIWriter
 
         public int Draw(String pId, List<IRBUIControlsProp> childItems)
         {
-            int nRetVal = -1;
+            int nRetVal = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
 
             try
             {
@@ -88,9 +88,8 @@ namespace RedBudWPF.UIWriter
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = e.Message;
             }
 
             return nRetVal;
@@ -98,7 +97,7 @@ namespace RedBudWPF.UIWriter
 
         public int Draw(String pId, IRBUIControlsProp child)
         {
-            int nRetVal = -1;
+            int nRetVal = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
 
             try
             {
@@ -120,9 +119,8 @@ namespace RedBudWPF.UIWriter
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = e.Message;
             }
             return nRetVal;
         }

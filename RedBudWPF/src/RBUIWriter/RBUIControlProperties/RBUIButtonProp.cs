@@ -37,7 +37,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public override int getElementTree(IRBUIWriter writer, IRBUIControlsProp parent)
         {
-            int iStatus = -1;
+            int iStatus = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             try
             {
                 if (m_WPFelement == null)
@@ -55,9 +55,8 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string msg = ex.Message;
             }
             return iStatus;
         }

@@ -34,7 +34,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public override int getElementTree(IRBUIWriter writer, IRBUIControlsProp parent)
         {
-            int errcode = -1;
+            int errcode = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
 
             try
             {
@@ -51,10 +51,9 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
-                errcode = -1;
+                errcode = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
 
             return errcode;
@@ -62,12 +61,12 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public int setVisualParentColProp(IRBUIControlsProp parent)
         {
-            int ret = -1;
+            int ret = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (parent != null)
             {
                 ((RBUITableProp) parent).SetColumnProperty(this);
 
-                ret = 0;
+                ret = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
             }
             return ret;
         }

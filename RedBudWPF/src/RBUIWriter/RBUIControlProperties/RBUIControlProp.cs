@@ -171,7 +171,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public virtual int getElementTree(IRBUIWriter writer = null, IRBUIControlsProp parent = null)
         {
-            return 0;
+            return RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
         }
         public virtual FrameworkElement getWPFElement()
         {
@@ -179,29 +179,27 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         }
         public virtual int BindWithChild(FrameworkElement chld)
         {
-            return 0;
+            return RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
         }
         public virtual int RegsiterItem(FrameworkElement chld)
         {
-            int status = -1;
+            int status = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (chld != null)
             {
-                status = 0;
+                status = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
                 try
                 {
                     m_statusNameScope.UnregisterName(chld.Name);
                 }
-                catch (System.Exception e)
+                catch (System.Exception)
                 {
-                    string s = e.Message;
                 }
                 try
                 {
                     m_statusNameScope.RegisterName(chld.Name, chld);
                 }
-                catch (System.Exception e)
+                catch (System.Exception)
                 {
-                    string s = e.Message;
                 }
             }
             return status;
@@ -217,12 +215,12 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
     class RBUIStackPanelProp : IRBUIControlsProp
     {
         private StackPanel m_WPFelement;
-        RBStackPanelOrientation Orientation;
+        RBStackPanelOrientation m_orientation;
         public RBUIStackPanelProp(string elemId, double width, double height, RBMargin margin,
-                                    RBStackPanelOrientation Orn = RBStackPanelOrientation.Vertical)
+                                    RBStackPanelOrientation orientation = RBStackPanelOrientation.Vertical)
             : base(elemId, width, height, margin, false, false)
         {
-            Orientation = Orn;
+            m_orientation = orientation;
             m_WPFelement = null;
         }
 
@@ -233,7 +231,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public override int getElementTree(IRBUIWriter writer, IRBUIControlsProp parent)
         {
-            int hr = -1;
+            int hr = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             try
             {
                 if (m_WPFelement == null)
@@ -256,10 +254,9 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
-                string s = e.Message;
-                hr = -1;
+                hr = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
             return hr;
         }
@@ -267,7 +264,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         public override int BindWithChild(FrameworkElement chld)
         {
             m_WPFelement.Children.Add(chld);
-            return 0;
+            return RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
         }
         private void CreateStackPanel()
         {
@@ -289,7 +286,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     Thickness marginthick = new Thickness(margin.left, margin.top, margin.right, margin.bottom);
                     m_WPFelement.Margin = marginthick;
                 }
-                m_WPFelement.Orientation = (Orientation == RBStackPanelOrientation.Vertical) ? System.Windows.Controls.Orientation.Vertical : System.Windows.Controls.Orientation.Horizontal;
+                m_WPFelement.Orientation = (m_orientation == RBStackPanelOrientation.Vertical) ? System.Windows.Controls.Orientation.Vertical : System.Windows.Controls.Orientation.Horizontal;
                 m_WPFelement.HorizontalAlignment = HorizontalAlignment.Left;
                 m_WPFelement.VerticalAlignment = VerticalAlignment.Top;
             }

@@ -72,9 +72,8 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                e.Message.ToString();
                 iRC = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
 
@@ -129,7 +128,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     BitmapImage bitImage =
                         ((RedBudWPF.UIWriter.RBStatusXamlWriter)writer).GetApplicationResource(sImgsrc) as BitmapImage;
                     
-                    m_WPFelement.Source = (ImageSource)bitImage;
+                    m_WPFelement.Source = bitImage;
                 }
 
                 m_WPFelement.Stretch = Stretch.Fill;

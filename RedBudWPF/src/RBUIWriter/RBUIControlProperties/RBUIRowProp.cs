@@ -32,13 +32,13 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public override int getElementTree(IRBUIWriter writer, IRBUIControlsProp parent)
         {
-            int errcode = -1;
+            int errcode = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             try
             {
                 if (parent != null)
                 {
                     ((RBUITableProp)parent).SetRowProperty(this);
-                    errcode = 0;
+                    errcode = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
 
                     int noOFChild = getNoOfChildren();
                     for (int n = 0; n < noOFChild; n++)
@@ -47,9 +47,8 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                var msg = ex.Message;
             }
             return errcode;
         }

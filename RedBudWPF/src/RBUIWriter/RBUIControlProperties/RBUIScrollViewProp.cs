@@ -69,7 +69,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         public override int getElementTree (IRBUIWriter writer, IRBUIControlsProp parent)
         {
             int 
-                iStatus = -1;
+                iStatus = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
 
             try
             {
@@ -96,11 +96,9 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string
-                    msg = ex.Message;
-                iStatus = -1;
+                iStatus = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
             return (iStatus);
 
@@ -109,7 +107,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         public override int BindWithChild(FrameworkElement chld)
         {
             int
-                iStatus = 0;
+                iStatus = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
             m_WPFelement.Content = chld;
             return (iStatus);
         }

@@ -10,7 +10,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
     class RBUITabItemProp : IRBUIControlsProp
     {
         private TabItem m_WPFelement;
-        private bool isScrollViewreOn;
+        private bool m_isScrollViewOn;
         private string m_sTabContentDesc = "";
 
         public RBUITabItemProp(String elemId, double width, double height, string desc, string sTabContentDesc, RBMargin margin, bool ScrollViewOn = true)
@@ -18,18 +18,18 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         {
             setDesc(desc);
             m_WPFelement = null;
-            isScrollViewreOn = ScrollViewOn;
+            m_isScrollViewOn = ScrollViewOn;
             m_sTabContentDesc = sTabContentDesc;
         }
 
         public Boolean getScrollView()
         {
-            return isScrollViewreOn;
+            return m_isScrollViewOn;
         }
 
         public void setScrollView(Boolean val)
         {
-            isScrollViewreOn = val;
+            m_isScrollViewOn = val;
         }
 
         public void createScrollViewProp(String elemId, double width, double height, 
@@ -48,7 +48,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public override int getElementTree(IRBUIWriter writer, IRBUIControlsProp parent)
         {
-            int nRetVal = -1;
+            int nRetVal = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
 
             try
             {
@@ -72,20 +72,19 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                String s = e.Message;
-                nRetVal = -1;
+                nRetVal = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
             return nRetVal;
         }
 
         public override int BindWithChild(FrameworkElement chld)
         {
-            int nRetVal = -1;
+            int nRetVal = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if ((null != chld) && (null != m_WPFelement))
             {
-                if (isScrollViewreOn)
+                if (m_isScrollViewOn)
                 {
                     if (m_WPFelement.HasContent)
                     {
@@ -104,7 +103,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                 {
                     m_WPFelement.Content = chld;
                 }
-                nRetVal = 0;
+                nRetVal = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
             }
             return nRetVal;
         }
@@ -154,7 +153,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     AutomationProperties.SetHelpText(m_WPFelement, this.getToolTips());
                 }
 
-                if (isScrollViewreOn)
+                if (m_isScrollViewOn)
                 {
                     CreateScrollViewer();
                 }

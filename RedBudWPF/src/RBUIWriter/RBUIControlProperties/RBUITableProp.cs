@@ -84,7 +84,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
 
         public override int getElementTree(IRBUIWriter writer, IRBUIControlsProp parent)
         {
-            int hr = -1;
+            int hr = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             try
             {
                 m_parent = parent;
@@ -105,9 +105,8 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     hr = parent.BindWithChild(m_WPFelement);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string s = e.Message;
             }
             return hr;
         }
@@ -117,7 +116,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
             Grid.SetRow(chld, m_curRow);
             Grid.SetColumn(chld, m_curCol);
             m_WPFelement.Children.Add(chld);
-            return 0;
+            return RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
         }
 
         // The element to focus belongs to the tab holding the table.

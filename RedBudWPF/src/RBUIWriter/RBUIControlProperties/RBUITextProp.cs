@@ -105,7 +105,7 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
         public override int getElementTree (IRBUIWriter writer, IRBUIControlsProp parent)
         {
             int 
-                iStatus = -1;
+                iStatus = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             
             try
             {
@@ -149,11 +149,9 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string
-                    msg = ex.Message;
-                iStatus = -1;
+                iStatus = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             }
             return (iStatus);
         }
@@ -251,11 +249,11 @@ namespace RedBudWPF.RBUIWriter.RBUIControlProperties
                 m_WPFelemHyperLinkButton.Tag = getActionData();
 
                 RoutedEventHandler
-                        b = getHandler();
+                        clickHandler = getHandler();
 
-                if(b != null)
+                if(clickHandler != null)
                 {
-                    m_WPFelemHyperLinkButton.Click += b; 
+                    m_WPFelemHyperLinkButton.Click += clickHandler; 
                 }
                 
                 if (isFocusable == true)

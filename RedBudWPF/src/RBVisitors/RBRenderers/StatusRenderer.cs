@@ -24,14 +24,14 @@ namespace RedBudWPF.RBVisitors.RBRenderers
         }
         public virtual int Render(IRBDataElement element)
         {
-            int hr = -1;
+            int hr = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (m_share != null && m_window != null)
             {
                 RBUITabItemProp tab = m_share.GetTab(nodeType.kAlertWrnRootNode);
                 if (tab != null)
                 {
                     m_devTable = (RBUITableProp)tab.getChildElementAt(0);
-                    hr = 0;
+                    hr = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
                 }
             }
             return hr;

@@ -29,7 +29,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                 supplyTable.AddChild(supplyRow);
                 m_tabItem.AddChild(supplyTable);
 
-                return 0;
+                return RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
             }
             return hRes;
         }
@@ -45,7 +45,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
         public override int Render(IRBDataElement element)
         {
             DeviceStatus devStatus = element as DeviceStatus;
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
 
             if (null != devStatus)
             {
@@ -57,7 +57,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                                                                   m_share.AlertCount, 2, new RBMargin(0, 5, 0, 5));
                     deviceTable.setAlternateRowColor("#FFFFFF", "#EEEEEE");
                     m_tabItem.AddChild(deviceTable);
-                    return 0;
+                    return RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
                 }
             }
             return hRes;
@@ -79,7 +79,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
 
         public virtual int Render(IRBDataElement element)
         {
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (null != m_share)
             {
                 RBUITabItemProp supplyTab = m_share.GetTab(nodeType.kSupplyRootNode);
@@ -89,7 +89,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                     RBUIRowProp supplyBaseRow = (RBUIRowProp) (supplyBaseTable.getChildElementAt(0));
                     m_supplyBaseCol0 = (RBUIColProp) (supplyBaseRow.getChildElementAt(0));
                     m_supplyBaseCol1 = (RBUIColProp) (supplyBaseRow.getChildElementAt(1));
-                    hRes = 0;
+                    hRes = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
                 }
             }
 
@@ -136,7 +136,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
 
         public override int Render(IRBDataElement element)
         {
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             ButtonNode buttonElem = element as ButtonNode;
 
             if (buttonElem != null &&
@@ -146,7 +146,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                 hRes = base.Render(element);
                 if (0 == hRes)
                 {
-                    hRes = -1;
+                    hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
                     IRBUIControlsProp container = m_supplyBaseCol1.getChildElementAt(0); // table button pannel
                     if (null != container)
                     {
@@ -165,7 +165,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                         buttonRow.AddChild(buttonCol);
                         containerTable.AddChild(buttonRow);
                         m_buttonRenderedCount++;
-                        hRes = 0;
+                        hRes = RedBudWPF.ErrorResource.RBErrors.NO_ERROR;
                     }
                 }
             }
@@ -195,7 +195,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
         public override int Render(IRBDataElement element)
         {
             InkNode inkNode = element as InkNode;
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (inkNode != null)
             {
                 hRes = base.Render(element);
@@ -226,7 +226,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                     // render the ink level
 
                     double height = inkNode.GetInkStatus();
-                    double inkBarheight = height == -1 ? m_minHeight : m_gaugeMaxHeight*height/100;
+                    double inkBarheight = height == RedBudAPIConstants.NODATA_INT ? m_minHeight : m_gaugeMaxHeight*height/100;
 
                     if (inkBarheight < m_minHeight)
                         inkBarheight = m_minHeight;
@@ -234,10 +234,10 @@ namespace RedBudWPF.RBVisitors.RBRenderers
                     inkBarheight = Math.Round(inkBarheight, 0);
                     m_inkBarTop = m_maxHeight - m_topOffset - inkBarheight - m_misteryOffshet;
                     var inkWrapperMargin = new RBMargin(0, m_inkBarTop, 0, 0);
-                    var machgaugeImg = new RBUIImageProp(element.GetID(), m_inkBarWidth, inkBarheight, element.GetID(),
+                    var inkBarImg = new RBUIImageProp(element.GetID(), m_inkBarWidth, inkBarheight, element.GetID(),
                                                         inkWrapperMargin);
-                    machgaugeImg.setToolTips(inkNode.GetDescription());
-                    gaugeCol.AddChild(machgaugeImg);
+                    inkBarImg.setToolTips(inkNode.GetDescription());
+                    gaugeCol.AddChild(inkBarImg);
                     
                     m_supplyBaseCol0.AddChild(gauge);
                     m_renderedInkcount++;
@@ -257,7 +257,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
         public override int Render(IRBDataElement element)
         {
             AlertNode alertNode = element as AlertNode;
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (alertNode != null)
             {
                 hRes = base.Render(element);
@@ -294,7 +294,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
         public override int Render(IRBDataElement element)
         {
             WarningNode warnNode = element as WarningNode;
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             if (warnNode != null)
             {
                 hRes = base.Render(element);
@@ -333,7 +333,7 @@ namespace RedBudWPF.RBVisitors.RBRenderers
         public override int Render(IRBDataElement element)
         {
             AlertNode alertNode = element as AlertNode;
-            int hRes = -1;
+            int hRes = RedBudWPF.ErrorResource.RBErrors.RB_ERROR;
             try
             {
                 if (alertNode != null)
